@@ -26,6 +26,52 @@ public class Constants : MonoBehaviour {
         bad
     }
 
+    // spawn points of a level
+    public enum spawnPoints
+    {
+        standardSpawnPoints,
+        freeSpawnPoint01,
+        freeSpawnPoint02,
+        freeSpawnPoint03,
+        freeSpawnPoint04,
+        freeSpawnPoint05,
+        totalSpawnPoints
+    }
+
+    // teams a player can be in
+    public enum teams
+    {
+        none,
+        red,
+        blue
+    }
+
+    // colors of the tanks, in the order they are given to players
+    public enum tankColors
+    {
+        red,
+        blue,
+        yellow,
+        green
+    }
+
+    // material slots of a tank, one for each tank color
+    public enum tankParts
+    {
+        tankred,
+        tankblue,
+        tankyellow,
+        tankgreen
+    }
+
+    // connections a server takes and its port
+    public enum connection
+    {
+        playerLimit = 4,
+        playerLimit_servermode = 2,
+        defaultPort = gamePort
+    }
+
     public const float tankBodyRotationSpeed = 10.0f;
     public const float firerate = 0.5f;
     public const float respawnrate = 5f;

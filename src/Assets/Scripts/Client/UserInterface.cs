@@ -367,7 +367,7 @@ public class UserInterface : CartoonTanksBaseClass
 				}
 
 				// defining hitpoints
-				int TempHitpoints = TempActiveTank.MaxHitpoints;
+				int TempHitpoints = (int)TempActiveTank.MaxHitpoints;
 				// hitpoints
 				for (int i=1; i<=TempHitpoints; i++)
 				{
