@@ -10,9 +10,10 @@ public class KongregateAPI :CartoonTanksBaseClass
     void Awake()
     {
         DontDestroyOnLoad(this.gameObject);
+        options = GetComponent<Options>();
         Application.ExternalEval("if(typeof(kongregateUnitySupport) != 'undefined'){ kongregateUnitySupport.initAPI('Options(Clone)', 'OnKongregateAPILoaded');};");
         Application.ExternalEval(
-          "kongregate.services.addEventListener('login', function(){   var services = kongregate.services;   var params=[services.getUserId(), services.getUsername(), services.getGameAuthToken()].join('|');   kongregateUnitySupport.getUnityObject().SendMessage('MyUnityObject', 'OnKongregateUserSignedIn', params);});");
+          "kongregate.services.addEventListener('login', function(){   var services = kongregate.services;   var params=[services.getUserId(), services.getUsername(), services.getGameAuthToken()].join('|');   kongregateUnitySupport.getUnityObject().SendMessage('Options(Clone)', 'OnKongregateUserSignedIn', params);});");
     }
 
     void OnKongregateAPILoaded(string _userInfoString)
