@@ -168,5 +168,12 @@ public class ParticleControllerTank : MonoBehaviour {
 		fireShotTurretSmoke.particleEmitter.emit = false;
 	}
 	
-	public void FireShot(){}
+	public void FireShot(){
+		fireShotFireSmall.particleEmitter.Emit();
+		fireShotFireBig.particleEmitter.Emit();
+		
+		Invoke("EmitSmoke", smokeDelay);
+		Invoke("EmitTurretSmokeStart", startTurretSmokeDelay);
+		Invoke("EmitTurretSmokeStop", stopTurretSmokeDelay);
+	}
 }
