@@ -1,0 +1,15 @@
+// Plain stand-in for the Unity engine (UnityEngine): ConfigurableJoint and its motion kinds (recorded only).
+namespace UnityEngine
+{
+    public enum ConfigurableJointMotion
+    {
+        Locked,
+        Limited,
+        Free
+    }
+
+    public class ConfigurableJoint : Component
+    {
+        public ConfigurableJointMotion yMotion = ConfigurableJointMotion.Free;
+    }
+}

@@ -1,0 +1,95 @@
+using System;
+using System.IO;
+using System.Linq;
+using Example;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// One game in this process, started as the example starts it and played with its typed commands.
+public class Play : IDisposable
+{
+    readonly StringWriter log = new StringWriter();
+    readonly TextWriter console = Console.Out;
+
+    public Play()
+    {
+        Console.SetOut(log);
+        Network.Disconnect(0);
+        Engine.Reset();
+        GameStats.isTeamsOn = false;
+        GameStats.redTeamKills = GameStats.blueTeamKills = 0;
+        GameStats.playersInRedTeam = GameStats.playersInBlueTeam = 0;
+        Connection.doneTesting = false;
+        UserInterface.isVictoryScreenOpen = false;
+        LevelController.wallState = LevelController.WallState.up;
+        LevelController.switchWallUpCanMoveUp = LevelController.switchWallDownCanMoveUp = true;
+        UnityEngine.Random.seed = 1;
+        Game.Boot();
+    }
+
+    public void Dispose()
+    {
+        Network.Disconnect(0);
+        Console.SetOut(console);
+    }
+
+    public string Log
+    {
+        get { return log.ToString(); }
+    }
+
+    public void Do(params string[] lines)
+    {
+        foreach (string line in lines)
+        {
+            Assert.True(Commands.Run(line));
+        }
+    }
+
+    // the last frame's control showing this text, style or texture
+    public GUIControl Control(string what)
+    {
+        return GUI.Controls.LastOrDefault(c => c.text == what || c.style == what || c.texture == what);
+    }
+
+    public void Click(string what)
+    {
+        GUIControl control = Control(what);
+        Assert.True(control != null, what + " is not on the screen:\n" + string.Join("\n", GUI.Controls));
+        Do(string.Format(System.Globalization.CultureInfo.InvariantCulture, "click {0} {1}",
+            control.rect.x + control.rect.width / 2, control.rect.y + control.rect.height / 2), "wait 0.06");
+    }
+
+    public bool Shows(string what)
+    {
+        return Control(what) != null;
+    }
+
+    // hosts a game from the menu as a player would
+    public void Host(string gameName)
+    {
+        Click("btn_host");
+        Click("newGame");
+        Do("type " + gameName, "wait 0.06");
+        Click("btn_host");
+        Do("wait 0.1");
+        Assert.True(Application.loadedLevelName == "level01", Log + string.Join("\n", GUI.Controls));
+    }
+
+    public T Global<T>() where T : Component
+    {
+        return GameObject.Find("GlobalScripts").GetComponent<T>();
+    }
+
+    public TankController Tank
+    {
+        get { return Global<PlayerController>().GetPlayerActiveTank(Network.player); }
+    }
+
+    public static NetworkPlayer Player(int number)
+    {
+        return new NetworkPlayer(number);
+    }
+}
