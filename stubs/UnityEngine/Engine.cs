@@ -76,12 +76,17 @@ namespace UnityEngine
         {
             Guard(Network.Poll);
 
-            foreach (MonoBehaviour mb in Behaviours())
+            // behaviours made by a Start start in the same frame, before any Update
+            for (bool started = true; started; )
             {
-                if (!mb.m_Started && mb.m_Awoken && mb.enabled && IsLive(mb))
+                started = false;
+                foreach (MonoBehaviour mb in Behaviours())
                 {
-                    mb.m_Started = true;
-                    CallMethod(mb, "Start", s_NoArgs);
+                    if (!mb.m_Started && mb.m_Awoken && mb.enabled && IsLive(mb))
+                    {
+                        started = mb.m_Started = true;
+                        CallMethod(mb, "Start", s_NoArgs);
+                    }
                 }
             }
 
