@@ -48,15 +48,16 @@ public class Play : IDisposable
         }
     }
 
-    // the last frame's control showing this text, style or texture
-    public GUIControl Control(string what)
+    // the last frame's control showing this text, style or texture: the last drawn, or the nth (from 0)
+    public GUIControl Control(string what, int nth = -1)
     {
-        return GUI.Controls.LastOrDefault(c => c.text == what || c.style == what || c.texture == what);
+        GUIControl[] found = GUI.Controls.Where(c => c.text == what || c.style == what || c.texture == what).ToArray();
+        return nth < 0 ? found.LastOrDefault() : found.ElementAtOrDefault(nth);
     }
 
-    public void Click(string what)
+    public void Click(string what, int nth = -1)
     {
-        GUIControl control = Control(what);
+        GUIControl control = Control(what, nth);
         Assert.True(control != null, what + " is not on the screen:\n" + string.Join("\n", GUI.Controls));
         Do(string.Format(System.Globalization.CultureInfo.InvariantCulture, "click {0} {1}",
             control.rect.x + control.rect.width / 2, control.rect.y + control.rect.height / 2), "wait 0.06");
