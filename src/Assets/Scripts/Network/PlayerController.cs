@@ -322,7 +322,7 @@ public class PlayerController : CartoonTanksBaseClass
 		}
 		else
 		{
-			CreatePlayerStats(Network.player, (int)Constants.teams.none, options.tankName, options.playerName);
+			CreatePlayerStats(_player, (int)Constants.teams.none, options.tankName, options.playerName);
 			_playerStats = (PlayerStats)playerStats[_player];
 		}
 		
