@@ -1,0 +1,106 @@
+using System.Linq;
+using Xunit;
+
+// Games in their own processes meeting through the master server on this machine.
+public class NetworkTests
+{
+    static int Tanks(Peer game)
+    {
+        return game.Screen().Count(l => l.StartsWith("object Tank p_Tank_01(Clone)"));
+    }
+
+    static string TankAt(Peer game, int index)
+    {
+        return game.Screen().Where(l => l.StartsWith("object Tank p_Tank_01(Clone)")).ElementAt(index);
+    }
+
+    [Fact]
+    public void AJoinerGetsTheLevelOptionsStatsAndBothTanksAndItsMovesReachTheHost()
+    {
+        using (Peer master = Peer.MasterServer())
+        using (Peer a = Peer.Game())
+        using (Peer b = Peer.Game())
+        {
+            a.Host("alpha", true);
+            a.WaitFor("Creating Player");
+            master.WaitFor("registered");
+
+            b.Click("btn_join");
+            b.WaitUntil(() => b.Shows("\"alpha - Jungle Bungle\""), "alpha in the list");
+            Assert.True(b.Shows("\"1 / 4\""));
+            b.Click("connect");
+            b.WaitFor("This CLIENT has connected to a server");
+            b.WaitUntil(() => Tanks(b) == 2, "both tanks on the joiner");
+            a.WaitUntil(() => Tanks(a) == 2, "both tanks on the host");
+            Assert.True(b.Shows("portrait_ring_red") && b.Shows("portrait_ring_blue"));
+            b.Click("back");
+            b.Click("options");
+            Assert.True(b.Shows("\"Gamename: alpha\""));
+            b.Click("back");
+
+            string before = TankAt(a, 1);
+            b.Do("axis Horizontal 1", "wait 1", "axis Horizontal 0", "wait 0.2");
+            a.WaitUntil(() => TankAt(a, 1) != before, "the joiner's move on the host");
+        }
+    }
+
+    [Fact]
+    public void TakenNamesGoneHostsAndAStoppedMasterServerOpenTheErrorWindow()
+    {
+        using (Peer master = Peer.MasterServer())
+        using (Peer a = Peer.Game())
+        using (Peer b = Peer.Game())
+        using (Peer c = Peer.Game())
+        {
+            a.Host("alpha");
+            master.WaitFor("registered");
+            c.Host("alpha");
+            c.WaitUntil(() => c.Shows("Gamename already taken, please pick another one"), "the taken name");
+
+            b.Click("btn_join");
+            b.WaitUntil(() => b.Shows("\"alpha - Jungle Trouble\""), "alpha in the list");
+            a.Do("quit");
+            Assert.True(a.HasExited);
+            master.WaitFor("unregistered");
+            b.Click("connect");
+            b.WaitUntil(() => b.Shows("Could not connect to server either the server or you are behind a firewall"), "the failed connection");
+            b.Click("OK");
+
+            master.Dispose();
+            b.Click("Refresh");
+            b.WaitUntil(() => b.Shows("Could not connect to masterserver, make sure port 23466 is open"), "the master server's absence");
+        }
+    }
+
+    [Fact]
+    public void ALeaverFreesItsColourAndTheHostLeavingSendsClientsToTheMenu()
+    {
+        using (Peer master = Peer.MasterServer())
+        using (Peer a = Peer.Game())
+        using (Peer b = Peer.Game())
+        using (Peer c = Peer.Game())
+        {
+            a.Host("alpha");
+            master.WaitFor("registered");
+            b.Click("btn_join");
+            b.WaitUntil(() => b.Shows("\"alpha - Jungle Trouble\""), "alpha in the list");
+            b.Click("connect");
+            a.WaitUntil(() => Tanks(a) == 2, "the joiner's tank on the host");
+
+            b.Do("quit");
+            Assert.True(b.HasExited);
+            a.WaitUntil(() => Tanks(a) == 1, "the leaver's tank gone");
+            Assert.False(a.Shows("portrait_ring_blue"));
+
+            c.Click("btn_join");
+            c.WaitUntil(() => c.Shows("\"alpha - Jungle Trouble\""), "alpha in the list");
+            c.Click("connect");
+            c.WaitUntil(() => Tanks(c) == 2, "both tanks on the new joiner");
+            Assert.True(c.Shows("portrait_ring_blue"));
+
+            a.Do("quit");
+            c.WaitFor("Resetting the scene the easy way.");
+            c.WaitUntil(() => c.Shows("style=btn_join"), "the menu");
+        }
+    }
+}
