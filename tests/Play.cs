@@ -89,6 +89,24 @@ public class Play : IDisposable
         get { return Global<PlayerController>().GetPlayerActiveTank(Network.player); }
     }
 
+    // the mouse over this world point, as the top-down camera shows it
+    public void Aim(Vector3 point)
+    {
+        Vector3 screen = Camera.main.WorldToScreenPoint(point);
+        Do(string.Format(System.Globalization.CultureInfo.InvariantCulture, "mouse {0} {1}", screen.x, UnityEngine.Screen.height - screen.y));
+    }
+
+    // a second player's tank, spawned by the server as it spawns a joiner's, put at x,z
+    public TankController Other(float x, float z)
+    {
+        PlayerController players = Global<PlayerController>();
+        players.CreatePlayerStats(Player(1), 0, "p_Tank_01", "other");
+        players.SpawnPlayer(Player(1));
+        TankController other = players.GetPlayerActiveTank(Player(1));
+        other.transform.position = new Vector3(x, 0.5f, z);
+        return other;
+    }
+
     public static NetworkPlayer Player(int number)
     {
         return new NetworkPlayer(number);
