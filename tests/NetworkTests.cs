@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using Xunit;
 
@@ -101,6 +102,51 @@ public class NetworkTests
             a.Do("quit");
             c.WaitFor("Resetting the scene the easy way.");
             c.WaitUntil(() => c.Shows("style=btn_join"), "the menu");
+        }
+    }
+
+    // x, z and the screen point of every tank a game shows
+    static float[][] TankPositions(Peer game)
+    {
+        return game.Screen().Where(l => l.StartsWith("object Tank p_Tank_01(Clone)"))
+            .Select(l => l.Split(' ')).Select(w => new[] { w[4], w[6], w[8], w[9] }.Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray()).ToArray();
+    }
+
+    static void Drive(Peer game, string axis, float distance)
+    {
+        game.Do("axis " + axis + (distance < 0 ? " -1" : " 1"), "wait " + (System.Math.Abs(distance) / 7).ToString(CultureInfo.InvariantCulture), "axis " + axis + " 0", "wait 0.1");
+    }
+
+    [Fact]
+    public void AJoinerShootsTheHostsTankToPiecesAndScoresAndTheTankComesBack()
+    {
+        using (Peer master = Peer.MasterServer())
+        using (Peer a = Peer.Game())
+        using (Peer b = Peer.Game())
+        {
+            a.Host("alpha");
+            master.WaitFor("registered");
+            b.Click("btn_join");
+            b.WaitUntil(() => b.Shows("\"alpha - Jungle Trouble\""), "alpha in the list");
+            b.Click("connect");
+            b.WaitUntil(() => Tanks(b) == 2, "both tanks on the joiner");
+            b.Click("back");
+            b.Do("wait 3.5");
+
+            float[][] before = TankPositions(b);
+            Drive(b, "Vertical", before.Max(t => t[1]) > 5 ? -1 : 1);
+            float[][] after = TankPositions(b);
+            int own = after[0][1] != before[0][1] ? 0 : 1;
+            float[] target = after[1 - own];
+            Drive(b, "Horizontal", target[0] + (target[0] > 10 ? -3 : 3) - after[own][0]);
+            Drive(b, "Vertical", target[1] - after[own][1]);
+            b.Do(string.Format(CultureInfo.InvariantCulture, "mouse {0} {1}", target[2], target[3]));
+            b.Do("key Fire1", "wait 0.6", "key Fire1", "wait 0.6", "key Fire1", "wait 0.6");
+
+            a.WaitFor("Player0 killed enemy: 0");
+            a.WaitUntil(() => a.Shows("points_one"), "the joiner's kill on the host");
+            b.WaitUntil(() => b.Shows("points_one"), "the joiner's kill on the joiner");
+            a.WaitUntil(() => Tanks(a) == 3, "the host's new tank beside the wreck", 15);
         }
     }
 }

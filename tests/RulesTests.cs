@@ -37,7 +37,7 @@ public class RulesTests
     }
 
     [Fact]
-    public void TenKillsOpenTheVictoryScreenWithTheBestFirst()
+    public void TenKillsOpenTheVictoryScreenWithTheBestFirstAndTheServerResetsTenSecondsLater()
     {
         using (Play play = new Play())
         {
@@ -61,6 +61,12 @@ public class RulesTests
             Assert.Equal(won + 1, Statistics.totalGamesWon);
             string[] names = GUI.Controls.Select(c => c.text).Where(t => t == "newplayer" || t == "runnerup" || t == "last").ToArray();
             Assert.Equal(new[] { "newplayer", "runnerup", "last" }, names.Skip(names.Length - 3));
+
+            TankController tank = play.Tank;
+            play.Do("wait 10.1");
+            Assert.False(UserInterface.isVictoryScreenOpen);
+            Assert.All(players.playerStats.Values.Cast<PlayerStats>(), p => Assert.Equal(0, p.Kills));
+            Assert.False(tank.isAlive);
         }
     }
 
