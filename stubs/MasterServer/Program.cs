@@ -6,6 +6,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using static UnityEngine.MasterServerLines;
 
 // Text lines, fields separated by tabs (escaped as \t, \n, \r, \\): from a game "REGISTER type name comment
 // limit connected port", "UPDATE connected", "LIST type"; to it one "HOST type name comment connected limit ip
@@ -146,39 +147,5 @@ static class Program
         {
             Console.WriteLine(text);
         }
-    }
-
-    static string Line(params string[] fields)
-    {
-        string[] escaped = new string[fields.Length];
-        for (int i = 0; i < fields.Length; i++)
-        {
-            escaped[i] = (fields[i] ?? string.Empty).Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");
-        }
-        return string.Join("\t", escaped);
-    }
-
-    static string[] Fields(string line)
-    {
-        string[] fields = line.Split('\t');
-        for (int i = 0; i < fields.Length; i++)
-        {
-            StringBuilder s = new StringBuilder();
-            string f = fields[i];
-            for (int j = 0; j < f.Length; j++)
-            {
-                if (f[j] == '\\' && j + 1 < f.Length)
-                {
-                    j++;
-                    s.Append(f[j] == 't' ? '\t' : f[j] == 'n' ? '\n' : f[j] == 'r' ? '\r' : f[j]);
-                }
-                else
-                {
-                    s.Append(f[j]);
-                }
-            }
-            fields[i] = s.ToString();
-        }
-        return fields;
     }
 }

@@ -1,5 +1,4 @@
 // Plain stand-in for the Unity engine (UnityEngine): blank art placeholders (renderers, materials, textures, particles, audio, animations, fonts) that record what the scripts do to them.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -136,14 +135,11 @@ namespace UnityEngine
         }
     }
 
-    public class Texture : Object
+    public class Texture2D : Object
     {
         public int width;
         public int height;
-    }
 
-    public class Texture2D : Texture
-    {
         public Texture2D(int width, int height)
         {
             this.width = width;
@@ -172,12 +168,6 @@ namespace UnityEngine
         public bool playOnAwake = true;
         // every clip started by Play or PlayOneShot, in order
         public List<AudioClip> played = new List<AudioClip>();
-        [NonSerialized] bool m_Playing;
-
-        public bool isPlaying
-        {
-            get { return m_Playing; }
-        }
 
         public List<string> playedNames
         {
@@ -188,7 +178,6 @@ namespace UnityEngine
         {
             if (clip != null)
             {
-                m_Playing = true;
                 played.Add(clip);
             }
         }
@@ -212,10 +201,6 @@ namespace UnityEngine
 
     public class AudioClip : Object
     {
-        public AudioClip()
-        {
-        }
-
         public AudioClip(string name)
         {
             this.name = name;
@@ -268,19 +253,12 @@ namespace UnityEngine
     {
         List<AnimationState> m_States = new List<AnimationState>();
         List<string> m_Queue = new List<string>();
-        string m_Last;
         // the name of every clip started, in order (a clip asked for while it plays goes on and is not listed again)
         public List<string> history = new List<string>();
 
         public AnimationState this[string name]
         {
             get { return m_States.Find(s => s.name == name); }
-        }
-
-        // the clip started last that still plays, or null
-        public string playing
-        {
-            get { return m_Last != null && IsPlaying(m_Last) ? m_Last : null; }
         }
 
         public bool isPlaying
@@ -367,7 +345,6 @@ namespace UnityEngine
             }
             state.enabled = true;
             state.time = 0;
-            m_Last = state.name;
             history.Add(state.name);
         }
 

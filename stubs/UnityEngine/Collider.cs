@@ -5,14 +5,7 @@ namespace UnityEngine
     {
         public bool isTrigger;
 
-        internal abstract Vector3 Offset { get; }
-
         internal abstract Vector3 Extents { get; }
-
-        internal Vector3 WorldCenter
-        {
-            get { return transform.position + Offset; }
-        }
 
         internal Rigidbody Body
         {
@@ -33,30 +26,24 @@ namespace UnityEngine
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = new RaycastHit();
-            Vector3 normal;
-            float distance = Hit(ray, out normal);
+            float distance = Hit(ray);
             if (distance < 0 || distance > maxDistance)
             {
                 return false;
             }
             hitInfo.point = ray.origin + ray.direction * distance;
-            hitInfo.normal = normal;
-            hitInfo.distance = distance;
-            hitInfo.collider = this;
             return true;
         }
 
         // Distance along the ray to the surface where it enters, or -1 (missed, or the origin is inside).
-        internal virtual float Hit(Ray ray, out Vector3 normal)
+        internal virtual float Hit(Ray ray)
         {
-            Vector3 c = WorldCenter, h = Extents;
+            Vector3 c = transform.position, h = Extents;
             float[] o = { ray.origin.x, ray.origin.y, ray.origin.z };
             float[] d = { ray.direction.x, ray.direction.y, ray.direction.z };
             float[] lo = { c.x - h.x, c.y - h.y, c.z - h.z };
             float[] hi = { c.x + h.x, c.y + h.y, c.z + h.z };
             float near = float.NegativeInfinity, far = float.PositiveInfinity;
-            float[] n = new float[3];
-            normal = Vector3.zero;
             for (int i = 0; i < 3; i++)
             {
                 if (d[i] == 0)
@@ -68,32 +55,20 @@ namespace UnityEngine
                     continue;
                 }
                 float t1 = (lo[i] - o[i]) / d[i], t2 = (hi[i] - o[i]) / d[i];
-                if (System.Math.Min(t1, t2) > near)
-                {
-                    near = System.Math.Min(t1, t2);
-                    n = new float[3];
-                    n[i] = d[i] > 0 ? -1 : 1;
-                }
+                near = System.Math.Max(near, System.Math.Min(t1, t2));
                 far = System.Math.Min(far, System.Math.Max(t1, t2));
             }
             if (near > far || near < 0)
             {
                 return -1;
             }
-            normal = new Vector3(n[0], n[1], n[2]);
             return near;
         }
     }
 
     public class BoxCollider : Collider
     {
-        public Vector3 center;
         public Vector3 size = new Vector3(1, 1, 1);
-
-        internal override Vector3 Offset
-        {
-            get { return center; }
-        }
 
         internal override Vector3 Extents
         {
@@ -103,23 +78,16 @@ namespace UnityEngine
 
     public class SphereCollider : Collider
     {
-        public Vector3 center;
         public float radius = 0.5f;
-
-        internal override Vector3 Offset
-        {
-            get { return center; }
-        }
 
         internal override Vector3 Extents
         {
             get { return new Vector3(radius, radius, radius); }
         }
 
-        internal override float Hit(Ray ray, out Vector3 normal)
+        internal override float Hit(Ray ray)
         {
-            normal = Vector3.zero;
-            Vector3 c = WorldCenter, m = ray.origin - c, d = ray.direction;
+            Vector3 c = transform.position, m = ray.origin - c, d = ray.direction;
             float b = m.x * d.x + m.y * d.y + m.z * d.z;
             float disc = b * b - (m.x * m.x + m.y * m.y + m.z * m.z - radius * radius);
             if (disc < 0)
@@ -131,7 +99,6 @@ namespace UnityEngine
             {
                 return -1;
             }
-            normal = (ray.origin + d * t - c) * (1f / radius);
             return t;
         }
     }

@@ -3,7 +3,6 @@ namespace UnityEngine
 {
     public struct ContactPoint
     {
-        public Vector3 point;
         public Vector3 normal;
     }
 

@@ -21,13 +21,11 @@ namespace UnityEngine
         public string tag
         {
             get { return m_GameObject.tag; }
-            set { m_GameObject.tag = value; }
         }
 
         public override string name
         {
             get { return ReferenceEquals(m_GameObject, null) ? base.name : m_GameObject.name; }
-            set { m_GameObject.name = value; }
         }
 
         public Renderer renderer
@@ -70,16 +68,6 @@ namespace UnityEngine
             return m_GameObject.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return m_GameObject.GetComponent(type);
-        }
-
-        public Component GetComponent(string type)
-        {
-            return m_GameObject.GetComponent(type);
-        }
-
         public T[] GetComponentsInChildren<T>() where T : Component
         {
             return m_GameObject.GetComponentsInChildren<T>();
@@ -93,11 +81,6 @@ namespace UnityEngine
         public void SendMessage(string methodName)
         {
             m_GameObject.SendMessage(methodName);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            m_GameObject.SendMessage(methodName, value);
         }
 
         // called on a fresh copy made by Instantiate, after its fields were copied

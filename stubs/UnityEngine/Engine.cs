@@ -309,14 +309,13 @@ namespace UnityEngine
             s_Invokes.Add(new Invocation { target = target, method = method, due = s_Now + delay });
         }
 
-        internal static Coroutine StartRoutine(MonoBehaviour owner, IEnumerator body)
+        internal static void StartRoutine(MonoBehaviour owner, IEnumerator body)
         {
             Routine r = new Routine { owner = owner, body = body };
             if (Resume(r))
             {
                 s_Routines.Add(r);
             }
-            return new Coroutine();
         }
 
         // runs the routine to its next yield; false when it has finished

@@ -6,6 +6,7 @@ using System.IO;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using static UnityEngine.MasterServerLines;
 
 namespace UnityEngine
 {
@@ -140,7 +141,6 @@ namespace UnityEngine
                     {
                         hosts.Add(new HostData
                         {
-                            gameType = f[1],
                             gameName = f[2],
                             comment = f[3],
                             connectedPlayers = int.Parse(f[4]),
@@ -196,40 +196,6 @@ namespace UnityEngine
             Thread thread = new Thread(work);
             thread.IsBackground = true;
             thread.Start();
-        }
-
-        static string Line(params string[] fields)
-        {
-            string[] escaped = new string[fields.Length];
-            for (int i = 0; i < fields.Length; i++)
-            {
-                escaped[i] = (fields[i] ?? string.Empty).Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");
-            }
-            return string.Join("\t", escaped);
-        }
-
-        static string[] Fields(string line)
-        {
-            string[] fields = line.Split('\t');
-            for (int i = 0; i < fields.Length; i++)
-            {
-                StringBuilder s = new StringBuilder();
-                string f = fields[i];
-                for (int j = 0; j < f.Length; j++)
-                {
-                    if (f[j] == '\\' && j + 1 < f.Length)
-                    {
-                        j++;
-                        s.Append(f[j] == 't' ? '\t' : f[j] == 'n' ? '\n' : f[j] == 'r' ? '\r' : f[j]);
-                    }
-                    else
-                    {
-                        s.Append(f[j]);
-                    }
-                }
-                fields[i] = s.ToString();
-            }
-            return fields;
         }
     }
 }

@@ -19,66 +19,6 @@ namespace UnityEngine
         {
             get { return new Vector2(0, 0); }
         }
-
-        public static Vector2 one
-        {
-            get { return new Vector2(1, 1); }
-        }
-
-        public float magnitude
-        {
-            get { return (float)Math.Sqrt(x * x + y * y); }
-        }
-
-        public static Vector2 operator +(Vector2 a, Vector2 b)
-        {
-            return new Vector2(a.x + b.x, a.y + b.y);
-        }
-
-        public static Vector2 operator -(Vector2 a, Vector2 b)
-        {
-            return new Vector2(a.x - b.x, a.y - b.y);
-        }
-
-        public static Vector2 operator *(Vector2 a, float d)
-        {
-            return new Vector2(a.x * d, a.y * d);
-        }
-
-        public static bool operator ==(Vector2 a, Vector2 b)
-        {
-            return (a - b).magnitude < 1e-5f;
-        }
-
-        public static bool operator !=(Vector2 a, Vector2 b)
-        {
-            return !(a == b);
-        }
-
-        public static implicit operator Vector2(Vector3 v)
-        {
-            return new Vector2(v.x, v.y);
-        }
-
-        public static implicit operator Vector3(Vector2 v)
-        {
-            return new Vector3(v.x, v.y, 0);
-        }
-
-        public override bool Equals(object other)
-        {
-            return other is Vector2 v && x.Equals(v.x) && y.Equals(v.y);
-        }
-
-        public override int GetHashCode()
-        {
-            return HashCode.Combine(x, y);
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y);
-        }
     }
 
     public struct Vector3
@@ -97,11 +37,6 @@ namespace UnityEngine
         public static Vector3 zero
         {
             get { return new Vector3(0, 0, 0); }
-        }
-
-        public static Vector3 one
-        {
-            get { return new Vector3(1, 1, 1); }
         }
 
         public static Vector3 up
@@ -153,12 +88,6 @@ namespace UnityEngine
             return inDirection - 2f * Dot(inNormal, inDirection) * inNormal;
         }
 
-        public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return a + (b - a) * t;
-        }
-
         public static Vector3 operator +(Vector3 a, Vector3 b)
         {
             return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
@@ -167,11 +96,6 @@ namespace UnityEngine
         public static Vector3 operator -(Vector3 a, Vector3 b)
         {
             return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-        }
-
-        public static Vector3 operator -(Vector3 a)
-        {
-            return new Vector3(-a.x, -a.y, -a.z);
         }
 
         public static Vector3 operator *(Vector3 a, float d)
@@ -329,40 +253,6 @@ namespace UnityEngine
             return n < 1e-12f ? identity : new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n);
         }
 
-        // degrees in [0, 360), the inverse of Euler
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                float m00 = 1 - 2 * (y * y + z * z);
-                float m02 = 2 * (x * z + w * y);
-                float m10 = 2 * (x * y + w * z);
-                float m11 = 1 - 2 * (x * x + z * z);
-                float m12 = 2 * (y * z - w * x);
-                float m20 = 2 * (x * z - w * y);
-                float m22 = 1 - 2 * (x * x + y * y);
-                double ax = Math.Asin(Math.Clamp(-m12, -1f, 1f));
-                double ay;
-                double az;
-                if (Math.Abs(m12) < 0.9999f)
-                {
-                    ay = Math.Atan2(m02, m22);
-                    az = Math.Atan2(m10, m11);
-                }
-                else
-                {
-                    ay = Math.Atan2(-m20, m00);
-                    az = 0;
-                }
-                return new Vector3(Degrees(ax), Degrees(ay), Degrees(az));
-            }
-        }
-
-        static float Degrees(double radians)
-        {
-            return Mathf.Repeat((float)(radians * Mathf.Rad2Deg), 360f);
-        }
-
         public static Quaternion operator *(Quaternion a, Quaternion b)
         {
             return new Quaternion(
@@ -378,11 +268,6 @@ namespace UnityEngine
             Vector3 t = 2f * Vector3.Cross(u, v);
             return v + q.w * t + Vector3.Cross(u, t);
         }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
-        }
     }
 
     public static class Mathf
@@ -391,42 +276,12 @@ namespace UnityEngine
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
 
-        public static float Min(float a, float b)
-        {
-            return a < b ? a : b;
-        }
-
         public static int Min(int a, int b)
         {
             return a < b ? a : b;
         }
 
-        public static float Max(float a, float b)
-        {
-            return a > b ? a : b;
-        }
-
-        public static int Max(int a, int b)
-        {
-            return a > b ? a : b;
-        }
-
-        public static float Abs(float f)
-        {
-            return Math.Abs(f);
-        }
-
-        public static float Sqrt(float f)
-        {
-            return (float)Math.Sqrt(f);
-        }
-
         public static float Clamp(float value, float min, float max)
-        {
-            return value < min ? min : value > max ? max : value;
-        }
-
-        public static int Clamp(int value, int min, int max)
         {
             return value < min ? min : value > max ? max : value;
         }
@@ -451,17 +306,11 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random s_Generator = new System.Random();
-        static int s_Seed;
 
         // setting it restarts the sequence, so a test can repeat a run
         public static int seed
         {
-            get { return s_Seed; }
-            set
-            {
-                s_Seed = value;
-                s_Generator = new System.Random(value);
-            }
+            set { s_Generator = new System.Random(value); }
         }
 
         public static float value
@@ -504,24 +353,9 @@ namespace UnityEngine
             get { return new Color(1, 0, 0, 1); }
         }
 
-        public static Color green
-        {
-            get { return new Color(0, 1, 0, 1); }
-        }
-
         public static Color blue
         {
             get { return new Color(0, 0, 1, 1); }
-        }
-
-        public static Color yellow
-        {
-            get { return new Color(1, 0.92156863f, 0.015686275f, 1); }
-        }
-
-        public static Color clear
-        {
-            get { return new Color(0, 0, 0, 0); }
         }
 
         public override string ToString()
@@ -543,16 +377,6 @@ namespace UnityEngine
             this.y = y;
             this.width = width;
             this.height = height;
-        }
-
-        public bool Contains(Vector2 point)
-        {
-            return point.x >= x && point.x < x + width && point.y >= y && point.y < y + height;
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
         }
     }
 }

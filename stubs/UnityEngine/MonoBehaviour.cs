@@ -1,4 +1,4 @@
-// Plain stand-in for the Unity engine (UnityEngine): Behaviour, MonoBehaviour (Invoke, coroutines), yield instructions, SerializeField.
+// Plain stand-in for the Unity engine (UnityEngine): Behaviour, MonoBehaviour (Invoke, coroutines), WaitForSeconds.
 using System;
 using System.Collections;
 
@@ -25,17 +25,13 @@ namespace UnityEngine
         }
 
         // runs the routine up to its first yield at once; `yield return null` waits a frame, WaitForSeconds simulated seconds
-        public Coroutine StartCoroutine(IEnumerator routine)
+        public void StartCoroutine(IEnumerator routine)
         {
-            return Engine.StartRoutine(this, routine);
+            Engine.StartRoutine(this, routine);
         }
     }
 
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float m_Seconds;
 
@@ -43,17 +39,5 @@ namespace UnityEngine
         {
             m_Seconds = seconds;
         }
-    }
-
-    public sealed class Coroutine : YieldInstruction
-    {
-        internal Coroutine()
-        {
-        }
-    }
-
-    [AttributeUsage(AttributeTargets.Field)]
-    public sealed class SerializeField : Attribute
-    {
     }
 }

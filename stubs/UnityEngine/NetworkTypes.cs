@@ -164,7 +164,6 @@ namespace UnityEngine
     // One game in the master server's list.
     public class HostData
     {
-        public string gameType;
         public string gameName;
         public string comment;
         public int connectedPlayers;

@@ -163,7 +163,7 @@ namespace UnityEngine
             return copy;
         }
 
-        // engine types copy every field; script types their public and [SerializeField] ones; [NonSerialized] never
+        // engine types copy every field; script types their public ones; [NonSerialized] never
         static void CopyFields(Component source, Component target, Dictionary<Object, Object> map)
         {
             for (Type t = source.GetType(); t != null && t != typeof(Object); t = t.BaseType)
@@ -175,7 +175,7 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    if (!engine && (f.IsInitOnly || !(f.IsPublic || f.IsDefined(typeof(SerializeField), false))))
+                    if (!engine && (f.IsInitOnly || !f.IsPublic))
                     {
                         continue;
                     }

@@ -95,17 +95,17 @@ namespace UnityEngine
             if (sa != null && sb != null)
             {
                 float reach = sa.radius + sb.radius;
-                return SqrDistance(a.WorldCenter, b.WorldCenter) < reach * reach;
+                return SqrDistance(a.transform.position, b.transform.position) < reach * reach;
             }
             if (sa != null || sb != null)
             {
                 SphereCollider sphere = sa ?? sb;
                 Collider box = sa != null ? b : a;
-                Vector3 c = sphere.WorldCenter, bc = box.WorldCenter, h = box.Extents;
+                Vector3 c = sphere.transform.position, bc = box.transform.position, h = box.Extents;
                 Vector3 closest = new Vector3(Clamp(c.x, bc.x - h.x, bc.x + h.x), Clamp(c.y, bc.y - h.y, bc.y + h.y), Clamp(c.z, bc.z - h.z, bc.z + h.z));
                 return SqrDistance(c, closest) < sphere.radius * sphere.radius;
             }
-            Vector3 ca = a.WorldCenter, cb = b.WorldCenter, ha = a.Extents, hb = b.Extents;
+            Vector3 ca = a.transform.position, cb = b.transform.position, ha = a.Extents, hb = b.Extents;
             return System.Math.Abs(ca.x - cb.x) < ha.x + hb.x && System.Math.Abs(ca.y - cb.y) < ha.y + hb.y
                 && System.Math.Abs(ca.z - cb.z) < ha.z + hb.z;
         }
@@ -113,9 +113,8 @@ namespace UnityEngine
         // The contact as seen from a: the normal points from b toward a, flat (y 0).
         static ContactPoint Contact(Collider a, Collider b)
         {
-            Vector3 ca = a.WorldCenter, cb = b.WorldCenter, ha = a.Extents, hb = b.Extents;
+            Vector3 ca = a.transform.position, cb = b.transform.position, ha = a.Extents, hb = b.Extents;
             ContactPoint contact = new ContactPoint();
-            contact.point = new Vector3(Middle(ca.x, ha.x, cb.x, hb.x), Middle(ca.y, ha.y, cb.y, hb.y), Middle(ca.z, ha.z, cb.z, hb.z));
             float dx = ca.x - cb.x, dz = ca.z - cb.z;
             if (a is SphereCollider && b is SphereCollider && dx * dx + dz * dz > 0)
             {
@@ -181,12 +180,6 @@ namespace UnityEngine
         static float Clamp(float value, float min, float max)
         {
             return value < min ? min : value > max ? max : value;
-        }
-
-        // The middle of where two intervals (centre, half length) overlap.
-        static float Middle(float ca, float ha, float cb, float hb)
-        {
-            return (System.Math.Max(ca - ha, cb - hb) + System.Math.Min(ca + ha, cb + hb)) / 2f;
         }
     }
 }

@@ -17,10 +17,5 @@ namespace UnityEngine
         {
             get { return Engine.FixedStep; }
         }
-
-        public static int frameCount
-        {
-            get { return Engine.s_Frame; }
-        }
     }
 }

@@ -17,13 +17,11 @@ namespace UnityEngine
 
         public Vector3 localPosition
         {
-            get { return m_LocalPosition; }
             set { m_LocalPosition = value; }
         }
 
         public Quaternion localRotation
         {
-            get { return m_LocalRotation; }
             set { m_LocalRotation = value; }
         }
 
@@ -56,16 +54,6 @@ namespace UnityEngine
                 position = worldPosition;
                 rotation = worldRotation;
             }
-        }
-
-        public int childCount
-        {
-            get { return m_Children.Count; }
-        }
-
-        public Transform GetChild(int index)
-        {
-            return m_Children[index];
         }
 
         public Transform Find(string name)
