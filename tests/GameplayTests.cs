@@ -22,7 +22,7 @@ public class GameplayTests
     }
 
     [Fact]
-    public void AxesDriveTheTankAndTurnItsBodyWhileTheTurretFollowsTheMouse()
+    public void AxesDriveTheTankUpToTheWallsAndTurnItsBodyWhileTheTurretFollowsTheMouse()
     {
         using (Play play = Hosted(-10, -7))
         {
@@ -39,6 +39,9 @@ public class GameplayTests
             play.Do("wait 0.2");
             Assert.Equal(stopped, tank.transform.position.x);
             Assert.True(tank.animation.IsPlaying("idle"));
+
+            play.Do("axis Horizontal -1", "wait 2");
+            Assert.Equal(-15 + 0.75f, tank.transform.position.x, 2);
         }
     }
 

@@ -59,6 +59,32 @@ namespace UnityEngine
                     touching.Add(new Pair { a = pair.a, b = pair.b, was = now });
                 }
             }
+
+            // a body does not sink into a solid collider that nothing moves: it is pushed back out
+            foreach (Pair pair in touching)
+            {
+                if (pair.was == false)
+                {
+                    PushOut(pair.a, pair.b);
+                    PushOut(pair.b, pair.a);
+                }
+            }
+        }
+
+        static void PushOut(Collider mover, Collider wall)
+        {
+            Rigidbody body = mover.Body;
+            if (body == null || wall.Body != null || !Engine.IsLive(mover) || !Engine.IsLive(wall))
+            {
+                return;
+            }
+            Vector3 normal = Contact(mover, wall).normal, apart = mover.transform.position - wall.transform.position;
+            Vector3 reach = mover.Extents + wall.Extents;
+            float depth = normal.x != 0 ? reach.x - System.Math.Abs(apart.x) : reach.z - System.Math.Abs(apart.z);
+            if (depth > 0)
+            {
+                body.transform.position += normal * depth;
+            }
         }
 
         static Pair Find(Collider a, Collider b)
