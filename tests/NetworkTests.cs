@@ -138,8 +138,11 @@ public class NetworkTests
             float[][] after = TankPositions(b);
             int own = after[0][1] != before[0][1] ? 0 : 1;
             float[] target = after[1 - own];
-            Drive(b, "Horizontal", target[0] + (target[0] > 10 ? -3 : 3) - after[own][0]);
-            Drive(b, "Vertical", target[1] - after[own][1]);
+            // spawn points stand in columns and rows clear of the level's blocks: down to z -6.5, across, then
+            // 3 units short of the host's tank in its column
+            Drive(b, "Vertical", -6.5f - after[own][1]);
+            Drive(b, "Horizontal", target[0] - after[own][0]);
+            Drive(b, "Vertical", (target[1] > 0 ? target[1] - 3 : target[1] + 3) + 6.5f);
             b.Do(string.Format(CultureInfo.InvariantCulture, "mouse {0} {1}", target[2], target[3]));
             b.Do("key Fire1", "wait 0.6", "key Fire1", "wait 0.6", "key Fire1", "wait 0.6");
 

@@ -26,6 +26,8 @@ public class Play : IDisposable
         LevelController.wallState = LevelController.WallState.up;
         LevelController.switchWallUpCanMoveUp = LevelController.switchWallDownCanMoveUp = true;
         UnityEngine.Random.seed = 1;
+        Input.SetAxis("Horizontal", 0);
+        Input.SetAxis("Vertical", 0);
         Game.Boot();
     }
 
