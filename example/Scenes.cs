@@ -87,14 +87,14 @@ namespace Example
             Walls(level);
             MouseCollisionPlane();
 
-            GameObject dummy = Parts.Obj("DummyTarget", null, -6, 1, 0, "DummyTarget");
+            GameObject dummy = Parts.Obj("DummyTarget", null, -11, 1, 0, "DummyTarget");
             dummy.AddComponent<DummyTarget>().regenTime = 3;
             Parts.Box(dummy, 1.2f, 2, 1.2f);
             Parts.Anim(dummy, new string[] { "idle" }, "rise", "fall");
             dummy.AddComponent<NetworkView>();
             Parts.Mesh(Parts.Obj("dummy", dummy), Parts.Mat("dummy", 0.8f, 0.6f, 0.4f));
 
-            GameObject turret = Parts.Obj("Turret", null, 6, 0.5f, 0, "DummyTarget");
+            GameObject turret = Parts.Obj("Turret", null, -2, 0.5f, 0, "DummyTarget");
             turret.AddComponent<TurretController>().bulletBounces = 1;
             Parts.Box(turret, 1.5f, 1, 1.5f);
             GameObject mesh = Parts.Obj("turret", turret);
@@ -105,9 +105,10 @@ namespace Example
             Parts.Obj("L_Shoot", head, 0, 0, -1.2f);
             Parts.Obj("L_Smoke", head, 0, 0.5f, 0);
             Parts.Obj("L_Explosion", mesh, 0, 0.5f, 0);
-            // the barrel's housing, part of the level: a shot leaves it before it can hit anything
+            // the barrel's housing, part of the level: a shot turns solid when it leaves it, and one
+            // that comes back from the wall passes it and hits the turret
             GameObject barrel = Parts.Obj("turret_barrel", turret, -1.2f, 0, 0, "Level");
-            Parts.Box(barrel, 0.8f, 1, 0.8f);
+            Parts.Box(barrel, 0.8f, 1, 0.8f, true);
 
             GameObject fx = Parts.Obj("p_particle_DestroyableObject", turret);
             fx.AddComponent<ParticleControllerDestroyableObject>();

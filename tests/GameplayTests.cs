@@ -239,28 +239,26 @@ public class GameplayTests
     }
 
     [Fact]
-    public void TrainingDummyFallsWhenHitAndRisesAndTheTurretFiresAndExplodes()
+    public void TrainingDummyFallsWhenHitAndRisesAndTheTurretIsHitByItsOwnReturningShot()
     {
         using (Play play = new Play())
         {
             play.Do("load training_level", "wait 2.1");
-            Assert.NotEmpty(GameObject.FindGameObjectsWithTag("Bullet"));
+            Assert.Single(GameObject.FindGameObjectsWithTag("Bullet"));
             GameObject dummy = GameObject.Find("DummyTarget");
-            play.Do("wait 1");
+            GameObject turret = GameObject.Find("Turret");
+            Transform damage = turret.transform.Find("p_particle_DestroyableObject/DamageStatus");
+            Assert.Equal(turret.GetComponent<TurretController>().DamageStatusLocator.position, damage.position);
+            play.Do("wait 0.6");
             Assert.Contains("fall", dummy.animation.history);
             Assert.True(dummy.collider.isTrigger);
-            play.Do("wait 3");
+
+            play.Do("wait 2");
+            Assert.Equal(2, GameObject.FindGameObjectsWithTag("Bullet").Length);
+            play.Do("wait 1.1");
             Assert.Contains("rise", dummy.animation.history);
             Assert.False(dummy.collider.isTrigger);
-
-            GameObject turret = GameObject.Find("Turret");
-            TurretController controller = turret.GetComponent<TurretController>();
-            Assert.Equal(controller.DamageStatusLocator.position, turret.transform.Find("p_particle_DestroyableObject/DamageStatus").position);
-            Constants constants = play.Global<Constants>();
-            Transform shot = (Transform)Object.Instantiate(constants.bullet_prefab, turret.transform.position + new Vector3(-3, 0, 0), Quaternion.LookRotation(new Vector3(-1, 0, 0)));
-            shot.GetComponent<BulletController>().InitializeBullet(12.5f, 1, 1, Network.player, Network.AllocateViewID(), false);
-            play.Do("wait 0.5");
-            Assert.False(controller.enabled);
+            Assert.False(turret.GetComponent<TurretController>().enabled);
             Assert.Equal(1, Emitted(turret.transform, "p_particle_DestroyableObject/Explosion/InnerFire"));
         }
     }
