@@ -58,8 +58,6 @@ namespace UnityEngine
         static List<Deferred> deferred = new List<Deferred>();
         static ConcurrentQueue<NetEvent> incoming = new ConcurrentQueue<NetEvent>();
         static Dictionary<int, (string ip, int port)> addresses = new Dictionary<int, (string ip, int port)>();
-        static HashSet<int> sendingDisabled = new HashSet<int>();
-        static int levelPrefix;
 
         public static bool isMessageQueueRunning = true;
 
@@ -218,21 +216,15 @@ namespace UnityEngine
             buffer.RemoveAll(b => b.view == viewID);
         }
 
+        // Unity holds a group's messages and tags them with the level prefix while a level loads at the end of
+        // the frame; here Application.LoadLevel loads at once, so the joiner's RPCs sent from OnLevelWasLoaded
+        // must go out, and there is no message of an older level to tell apart.
         public static void SetSendingEnabled(int group, bool enabled)
         {
-            if (enabled)
-            {
-                sendingDisabled.Remove(group);
-            }
-            else
-            {
-                sendingDisabled.Add(group);
-            }
         }
 
         public static void SetLevelPrefix(int prefix)
         {
-            levelPrefix = prefix;
         }
 
         // Whether this machine can listen on the game port.
