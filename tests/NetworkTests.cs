@@ -26,8 +26,7 @@ public class NetworkTests
             a.WaitFor("Creating Player");
             master.WaitFor("registered");
 
-            b.Click("btn_join");
-            b.WaitUntil(() => b.Shows("\"alpha - Jungle Bungle\""), "alpha in the list");
+            b.List("alpha - Jungle Bungle");
             Assert.True(b.Shows("\"1 / 4\""));
             b.Click("connect");
             b.WaitFor("This CLIENT has connected to a server");
@@ -58,8 +57,7 @@ public class NetworkTests
             c.Host("alpha");
             c.WaitUntil(() => c.Shows("Gamename already taken, please pick another one"), "the taken name");
 
-            b.Click("btn_join");
-            b.WaitUntil(() => b.Shows("\"alpha - Jungle Trouble\""), "alpha in the list");
+            b.List("alpha - Jungle Trouble");
             a.Do("quit");
             Assert.True(a.HasExited);
             master.WaitFor("unregistered");
@@ -83,9 +81,7 @@ public class NetworkTests
         {
             a.Host("alpha");
             master.WaitFor("registered");
-            b.Click("btn_join");
-            b.WaitUntil(() => b.Shows("\"alpha - Jungle Trouble\""), "alpha in the list");
-            b.Click("connect");
+            b.Join("alpha - Jungle Trouble");
             a.WaitUntil(() => Tanks(a) == 2, "the joiner's tank on the host");
 
             b.Do("quit");
@@ -93,9 +89,7 @@ public class NetworkTests
             a.WaitUntil(() => Tanks(a) == 1, "the leaver's tank gone");
             Assert.False(a.Shows("portrait_ring_blue"));
 
-            c.Click("btn_join");
-            c.WaitUntil(() => c.Shows("\"alpha - Jungle Trouble\""), "alpha in the list");
-            c.Click("connect");
+            c.Join("alpha - Jungle Trouble");
             c.WaitUntil(() => Tanks(c) == 2, "both tanks on the new joiner");
             Assert.True(c.Shows("portrait_ring_blue"));
 
@@ -126,9 +120,7 @@ public class NetworkTests
         {
             a.Host("alpha");
             master.WaitFor("registered");
-            b.Click("btn_join");
-            b.WaitUntil(() => b.Shows("\"alpha - Jungle Trouble\""), "alpha in the list");
-            b.Click("connect");
+            b.Join("alpha - Jungle Trouble");
             b.WaitUntil(() => Tanks(b) == 2, "both tanks on the joiner");
             b.Click("back");
             b.Do("wait 3.5");

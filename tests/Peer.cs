@@ -112,6 +112,19 @@ public class Peer : IDisposable
         Click("btn_host");
     }
 
+    // opens the join window and waits until it lists this game ("alpha - Jungle Trouble")
+    public void List(string listed)
+    {
+        Click("btn_join");
+        WaitUntil(() => Shows("\"" + listed + "\""), listed + " in the list");
+    }
+
+    public void Join(string listed)
+    {
+        List(listed);
+        Click("connect");
+    }
+
     public void WaitUntil(Func<bool> condition, string what, int seconds = 30)
     {
         for (DateTime end = DateTime.Now.AddSeconds(seconds); !condition(); Thread.Sleep(200))
