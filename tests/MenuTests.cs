@@ -181,14 +181,17 @@ public class MenuTests
     }
 
     [Fact]
-    public void KongregateSignInNamesTheDefaultPlayerAndStatisticsReachThePage()
+    public void KongregateApiAndSignInNameTheDefaultPlayerAndStatisticsReachThePage()
     {
         using (Play play = new Play())
         {
-            play.Do("send Options(Clone) OnKongregateUserSignedIn 7|Jo Doe Longname|t", "wait 0.04");
+            play.Do("send Options(Clone) OnKongregateAPILoaded 7|Jo Doe Longname|t", "wait 0.04");
             Assert.Equal("JoDoeLongn", Options.playerName);
             play.Do("send Options(Clone) OnKongregateUserSignedIn 8|Al Bo|t", "wait 0.04");
             Assert.Equal("JoDoeLongn", Options.playerName);
+            Options.playerName = "newplayer";
+            play.Do("send Options(Clone) OnKongregateUserSignedIn 8|Al Bo|t", "wait 0.04");
+            Assert.Equal("AlBo", Options.playerName);
 
             play.Host("alpha");
             play.Click("back");

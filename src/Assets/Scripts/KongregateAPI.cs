@@ -18,12 +18,8 @@ public class KongregateAPI :CartoonTanksBaseClass
 
     void OnKongregateAPILoaded(string _userInfoString)
     {
-        options.playerName = "apiloaded";
         isKongregate = true;
-        string[] _parameters = _userInfoString.Split("|"[0]);
-        userId = System.Int32.Parse(_parameters[0]);
-        username = _parameters[1];
-        gameAuthToken = _parameters[2];
+        OnKongregateUserSignedIn(_userInfoString);
     }
 
     void OnKongregateUserSignedIn(string _userInfoString)
