@@ -1,4 +1,4 @@
-// Plain stand-in for the Unity engine (UnityEngine): Physics, the step that moves rigidbodies and sends the collision and trigger messages.
+// Plain stand-in for the Unity engine (UnityEngine): Physics, the step that moves rigidbodies, sends the collision and trigger messages and pushes bodies out of fixed solid colliders.
 using System.Collections.Generic;
 
 namespace UnityEngine
