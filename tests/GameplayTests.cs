@@ -184,6 +184,7 @@ public class GameplayTests
             play.Do("wait 0.1");
             Assert.False(other.isAlive);
             Assert.False(mine.transform.Find("mine").renderer.enabled);
+            Assert.Equal(1, play.Global<PlayerController>().GetPlayerKills(Network.player));
 
             tank.CurrentStoredItem = "p_pickup_AGuidedMissile";
             play.Aim(new Vector3(-10, 0, 5));

@@ -53,7 +53,7 @@ public class ItemActive_Mine : CartoonTanksBaseClass{
 			}
 			
 			//only client can call KilledEnemy() because it's scripted as player side only
-			if(tankScript.HitPoints < 0){
+			if(tankScript.HitPoints <= 0){
 				
 				//has to be called by the client because Score is only client side
 				originTankController.KilledEnemy(tankScript.Owner);
