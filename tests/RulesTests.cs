@@ -71,6 +71,24 @@ public class RulesTests
     }
 
     [Fact]
+    public void WithTeamsTheVictoryScreenNamesTheWinnersToTheLosersToo()
+    {
+        using (Play play = new Play())
+        {
+            play.Host("rules");
+            GameStats.isTeamsOn = true;
+            play.Global<PlayerController>().SetPlayerTeam(Network.player, (int)Constants.teams.blue);
+            uint lost = Statistics.totalGamesLost;
+            GameStats.redTeamKills = 20;
+            play.Do("wait 0.1");
+
+            Assert.True(play.Shows("Red Team wins"));
+            Assert.Contains("lose", GameObject.Find("GlobalScripts").audio.playedNames);
+            Assert.Equal(lost + 1, Statistics.totalGamesLost);
+        }
+    }
+
+    [Fact]
     public void StatisticsRateKillsPerDeathAndHitsPerShot()
     {
         Statistics.totalKills = 3;

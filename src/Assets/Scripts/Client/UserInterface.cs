@@ -969,7 +969,7 @@ public class UserInterface : CartoonTanksBaseClass
 		// print color  logic and winning team string
 		if (GameStats.isTeamsOn)
 		{
-			if (GameStats.redTeamKills >= 20 && playerController.GetPlayerTeam(Network.player) == 1)
+			if (GameStats.redTeamKills >= 20)
 			{
 				GUI.Label(new Rect(0,0,texVictoryBackground.width,30), "Red Team wins", TempReportStyle);
 				if (playerController.GetPlayerTeam(Network.player) == 1)
@@ -981,7 +981,7 @@ public class UserInterface : CartoonTanksBaseClass
 					audio.PlayOneShot(sLose);
 				}
 			}
-			else if (GameStats.blueTeamKills >= 20 && playerController.GetPlayerTeam(Network.player) == 2)
+			else if (GameStats.blueTeamKills >= 20)
 			{
 				GUI.Label(new Rect(0,0,texVictoryBackground.width,30), "Blue Team wins", TempReportStyle);
 				if (playerController.GetPlayerTeam(Network.player) == 2)
