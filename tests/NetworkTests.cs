@@ -10,13 +10,18 @@ public class NetworkTests
         return game.Screen().Count(l => l.StartsWith("object Tank p_Tank_01(Clone)"));
     }
 
+    static string[] Items(Peer game)
+    {
+        return game.Screen().Where(l => l.StartsWith("object Item ")).Select(l => l.Substring(0, l.IndexOf(" screen"))).OrderBy(l => l).ToArray();
+    }
+
     static string TankAt(Peer game, int index)
     {
         return game.Screen().Where(l => l.StartsWith("object Tank p_Tank_01(Clone)")).ElementAt(index);
     }
 
     [Fact]
-    public void AJoinerGetsTheLevelOptionsStatsAndBothTanksAndItsMovesReachTheHost()
+    public void AJoinerGetsTheLevelOptionsStatsItemsAndBothTanksAndItsMovesReachTheHost()
     {
         using (Peer master = Peer.MasterServer())
         using (Peer a = Peer.Game())
@@ -25,6 +30,7 @@ public class NetworkTests
             a.Host("alpha", true);
             a.WaitFor("Creating Player");
             master.WaitFor("registered");
+            a.WaitUntil(() => Items(a).Length == 4, "an item at every spawner", 20);
 
             b.List("alpha - Jungle Bungle");
             Assert.True(b.Shows("\"1 / 4\""));
@@ -33,6 +39,7 @@ public class NetworkTests
             b.WaitUntil(() => Tanks(b) == 2, "both tanks on the joiner");
             a.WaitUntil(() => Tanks(a) == 2, "both tanks on the host");
             Assert.True(b.Shows("portrait_ring_red") && b.Shows("portrait_ring_blue"));
+            Assert.Equal(Items(a), Items(b));
             b.Click("back");
             b.Click("options");
             Assert.True(b.Shows("\"Gamename: alpha\""));
