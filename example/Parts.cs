@@ -69,7 +69,6 @@ namespace Example
         public static Material Mat(string name, float r, float g, float b, float a = 1)
         {
             Material material = new Material(name);
-            material.name = name;
             material.color = new Color(r, g, b, a);
             return material;
         }
