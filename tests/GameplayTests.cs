@@ -95,6 +95,24 @@ public class GameplayTests
     }
 
     [Fact]
+    public void AShotWithoutATankOfItsOwnExplodesOnTheTankItKills()
+    {
+        using (Play play = Hosted(-10, -7))
+        {
+            TankController other = play.Other(-6, -7);
+            other.HitPoints = 1;
+            // set up as TurretController sets up its shots, leaving the host's tank toward the other
+            Transform shot = Object.Instantiate(play.Global<Constants>().bullet_prefab, new Vector3(-10, 0.5f, -7), Quaternion.LookRotation(new Vector3(-1, 0, 0))) as Transform;
+            BulletController bullet = shot.GetComponent<BulletController>();
+            bullet.InitializeBullet(12.5f, 1, 1f, Network.player, Network.AllocateViewID(), false);
+            play.Do("wait 0.5");
+            Assert.False(other.isAlive);
+            Assert.False(bullet.enabled);
+            Assert.Equal(1, Emitted(bullet, "p_particle_Bullet/Explode/InnerCore"));
+        }
+    }
+
+    [Fact]
     public void KillsScoreForTheKillerAndTeamAndAnOwnKillCostsOne()
     {
         using (Play play = Hosted(-10, -7))
@@ -127,6 +145,11 @@ public class GameplayTests
             Assert.False(tank.isAlive);
             Assert.Equal(0, players.GetPlayerKills(Network.player));
             Assert.Equal("minusKill_red (Instance)", GameObject.Find("p_FloatingTexture(Clone)").renderer.material.name);
+
+            GameStats.redTeamKills = GameStats.blueTeamKills = 1;
+            other.KilledEnemy(Play.Player(1));
+            Assert.Equal(1, GameStats.redTeamKills);
+            Assert.Equal(0, GameStats.blueTeamKills);
         }
     }
 

@@ -113,7 +113,7 @@ public class BulletController : CartoonTanksBaseClass
                 }
 
                 // let the other tank know that another tank killed him
-                if (tmpTankController.HitPoints <= 0)
+                if (tmpTankController.HitPoints <= 0 && originTankController != null)
                 {
                     originTankController.KilledEnemy(tmpTankController.Owner);
                 }
@@ -122,7 +122,7 @@ public class BulletController : CartoonTanksBaseClass
                 Explode();
             }
 
-            if (Network.player == originTankController.Owner)
+            if (originTankController != null && Network.player == originTankController.Owner)
             {
                 Statistics.shotsHit++;
                 KongregateAPI.SubmitStatistic("shotsHit", 1u);

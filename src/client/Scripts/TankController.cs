@@ -373,8 +373,8 @@ public class TankController : CartoonTanksBaseClass {
 		#region Kongregate Statistics
 		if(Network.player == owner){
 			Statistics.usedRepair++;
+			KongregateAPI.SubmitStatistic("usedRepair", 1);
 		}
-		KongregateAPI.SubmitStatistic("usedRepair", 1);
 		#endregion
 	}
 	#endregion
@@ -545,10 +545,10 @@ public class TankController : CartoonTanksBaseClass {
 			else{
 				if(playerController.GetPlayerKills(owner) > 0){ playerController.DecPlayerKills(owner); }
 				
-				if(playerController.GetPlayerTeam(Network.player) == 1){
+				if(playerController.GetPlayerTeam(owner) == 1){
 					if(GameStats.redTeamKills > 0){ GameStats.redTeamKills--; }
 				}
-				else if(playerController.GetPlayerTeam(Network.player) == 2){
+				else if(playerController.GetPlayerTeam(owner) == 2){
 					if(GameStats.blueTeamKills > 0){ GameStats.blueTeamKills--; }
 				}
 				
