@@ -48,6 +48,7 @@ public class NetworkTests
             string before = TankAt(a, 1);
             b.Do("axis Horizontal 1", "wait 1", "axis Horizontal 0", "wait 0.2");
             a.WaitUntil(() => TankAt(a, 1) != before, "the joiner's move on the host");
+            Assert.DoesNotContain("at UserInterface.", b.Output);
         }
     }
 

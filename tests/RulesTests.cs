@@ -33,6 +33,32 @@ public class RulesTests
             Assert.Equal(2, players.redTeamKills);
             Assert.Equal(0, players.blueTeamKills);
             Assert.Null(players.GetPlayerActiveTank(Play.Player(7)));
+
+            // the network event of a player leaving before its tank spawned
+            play.Global<Networking>().gameObject.SendMessage("OnPlayerDisconnected", Play.Player(3));
+            Assert.False(players.playerStats.Contains(Play.Player(3)));
+            Assert.DoesNotContain("NullReferenceException", play.Log);
+        }
+    }
+
+    [Fact]
+    public void ASpawnPointStaysBlockedUntilTheLastTankLeavesIt()
+    {
+        using (Play play = new Play())
+        {
+            play.Host("rules");
+            PlayerController players = play.Global<PlayerController>();
+            PlayerSpawnpoint point = players.playerSpawnArray[4].GetComponent<PlayerSpawnpoint>();
+            Vector3 spot = point.transform.position;
+            play.Tank.transform.position = new Vector3(spot.x, 0.5f, spot.z);
+            TankController other = play.Other(spot.x, spot.z + 0.5f);
+            play.Do("wait 0.1");
+            other.transform.position = new Vector3(-10, 0.5f, -7);
+            play.Do("wait 0.1");
+            Assert.True(point.isBlocked);
+            play.Tank.transform.position = new Vector3(10, 0.5f, -7);
+            play.Do("wait 0.1");
+            Assert.False(point.isBlocked);
         }
     }
 
@@ -58,6 +84,7 @@ public class RulesTests
 
             Assert.True(UserInterface.isVictoryScreenOpen);
             Assert.True(play.Shows("Victory"));
+            Assert.Equal(1, GameObject.Find("GlobalScripts").audio.playedNames.Count(n => n == "victory"));
             Assert.Equal(won + 1, Statistics.totalGamesWon);
             string[] names = GUI.Controls.Select(c => c.text).Where(t => t == "newplayer" || t == "runnerup" || t == "last").ToArray();
             Assert.Equal(new[] { "newplayer", "runnerup", "last" }, names.Skip(names.Length - 3));
@@ -83,7 +110,7 @@ public class RulesTests
             play.Do("wait 0.1");
 
             Assert.True(play.Shows("Red Team wins"));
-            Assert.Contains("lose", GameObject.Find("GlobalScripts").audio.playedNames);
+            Assert.Equal(1, GameObject.Find("GlobalScripts").audio.playedNames.Count(n => n == "lose"));
             Assert.Equal(lost + 1, Statistics.totalGamesLost);
         }
     }

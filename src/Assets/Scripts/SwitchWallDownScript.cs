@@ -4,10 +4,12 @@ using UnityEngine;
 //provides trigger handling
 
 public class SwitchWallDownScript : MonoBehaviour {
+	private int tanksInside = 0;
 	
 	void OnTriggerEnter(Collider _collider){
 		if(_collider.gameObject.CompareTag("Tank"))
 		{
+			tanksInside++;
 			LevelController.switchWallDownCanMoveUp = false;
 		}
 	}
@@ -15,7 +17,7 @@ public class SwitchWallDownScript : MonoBehaviour {
 	void OnTriggerExit(Collider _collider){
 		if(_collider.gameObject.CompareTag("Tank"))
 		{
-			LevelController.switchWallDownCanMoveUp = true;
+			LevelController.switchWallDownCanMoveUp = --tanksInside == 0;
 		}
 	}
 	

@@ -1,10 +1,12 @@
 using UnityEngine;
 
 public class SwitchWallUpScript : MonoBehaviour {
+	private int tanksInside = 0;
 
 	void OnTriggerEnter(Collider _collider){
 		if(_collider.gameObject.CompareTag("Tank"))
 		{
+			tanksInside++;
 			LevelController.switchWallUpCanMoveUp = false;
 		}
 	}
@@ -12,7 +14,7 @@ public class SwitchWallUpScript : MonoBehaviour {
 	void OnTriggerExit(Collider _collider){
 		if(_collider.gameObject.CompareTag("Tank"))
 		{
-			LevelController.switchWallUpCanMoveUp = true;
+			LevelController.switchWallUpCanMoveUp = --tanksInside == 0;
 		}
 	}
 	

@@ -2,6 +2,7 @@ using UnityEngine;
 
 public class PlayerSpawnpoint : MonoBehaviour {
 	public bool isBlocked = false;
+	private int tanksInside = 0;
 	
 	void OnDrawGizmos(){
 		Gizmos.DrawIcon(transform.position, "Spawn.tif");
@@ -9,13 +10,14 @@ public class PlayerSpawnpoint : MonoBehaviour {
 
 	void OnTriggerEnter(Collider _collider){
 		if(_collider.CompareTag("Tank")){
+			tanksInside++;
 			isBlocked = true;
 		}
 	}
 	
 	void OnTriggerExit(Collider _collider){
 		if(_collider.CompareTag("Tank")){
-			isBlocked = false;
+			isBlocked = --tanksInside > 0;
 		}
 	}
 

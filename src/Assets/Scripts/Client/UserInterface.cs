@@ -485,13 +485,13 @@ public class UserInterface : CartoonTanksBaseClass
 		# endregion
 		# region manage startgui open or closed
 		TankController tank = playerController.GetPlayerActiveTank(Network.player);
-		if(isTankSelecterOpen || isOptionsOpen)
+		if((isTankSelecterOpen || isOptionsOpen) && tank != null)
 		{
 			tank.enabled = false;
 		}
 		else
 		{
-			if (tank.isAlive == true)
+			if (tank != null && tank.isAlive == true)
 			{
 				tank.enabled = true;
 			}
@@ -949,7 +949,8 @@ public class UserInterface : CartoonTanksBaseClass
 	// gui screen game is over
 	void CreateVictoryScreen()
 	{
-		// get timestamp
+		// get timestamp, the sound is played once when the screen opens
+		bool TempPlaySound = (timeSinceGameOver == 0);
 		if (timeSinceGameOver == 0)
 		{
 			timeSinceGameOver = Time.time + VictoryScreenTime;
@@ -974,11 +975,11 @@ public class UserInterface : CartoonTanksBaseClass
 				GUI.Label(new Rect(0,0,texVictoryBackground.width,30), "Red Team wins", TempReportStyle);
 				if (playerController.GetPlayerTeam(Network.player) == 1)
 				{
-					audio.PlayOneShot(sVictory);
+					if (TempPlaySound) audio.PlayOneShot(sVictory);
 				}
 				else
 				{
-					audio.PlayOneShot(sLose);
+					if (TempPlaySound) audio.PlayOneShot(sLose);
 				}
 			}
 			else if (GameStats.blueTeamKills >= 20)
@@ -986,11 +987,11 @@ public class UserInterface : CartoonTanksBaseClass
 				GUI.Label(new Rect(0,0,texVictoryBackground.width,30), "Blue Team wins", TempReportStyle);
 				if (playerController.GetPlayerTeam(Network.player) == 2)
 				{
-					audio.PlayOneShot(sVictory);
+					if (TempPlaySound) audio.PlayOneShot(sVictory);
 				}
 				else
 				{
-					audio.PlayOneShot(sLose);
+					if (TempPlaySound) audio.PlayOneShot(sLose);
 				}
 			}
 		}
@@ -999,12 +1000,12 @@ public class UserInterface : CartoonTanksBaseClass
 			if (!GameStats.isTeamsOn && (playerController.GetPlayerKills(Network.player) >=10))
 			{
 				GUI.Label(new Rect(0,0,texVictoryBackground.width,30), "Victory", TempReportStyle);
-				audio.PlayOneShot(sVictory);
+				if (TempPlaySound) audio.PlayOneShot(sVictory);
 			}
 			else
 			{
 				GUI.Label(new Rect(0,0,texVictoryBackground.width,30), "Defeat", TempReportStyle);
-				audio.PlayOneShot(sLose);
+				if (TempPlaySound) audio.PlayOneShot(sLose);
 			}
 		}
 		GUI.BeginGroup(new Rect(20,30 , texVictoryBackground.width, texVictoryBackground.height-30));

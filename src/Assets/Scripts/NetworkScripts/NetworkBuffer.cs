@@ -102,6 +102,9 @@ public class NetworkBuffer : CartoonTanksBaseClass {
 	}
 	
 	public void CleanUpAfterPlayer(NetworkPlayer _player){
+		if (playerBuffer[_player] == null){
+			return;
+		}
 		Hashtable viewIDs = (Hashtable)playerBuffer[_player];
 		IDictionaryEnumerator inner = viewIDs.GetEnumerator();
 		while(inner.MoveNext()){
