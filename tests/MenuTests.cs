@@ -73,7 +73,7 @@ public class MenuTests
 
             play.Click("newGame");
             play.Do("type", "wait 0.06");
-            play.Click("btn_host");
+            play.Click("btn_create");
             Assert.True(play.Shows("Gamename must not be empty"));
             play.Click("OK");
             Assert.False(play.Shows("Gamename must not be empty"));
@@ -137,6 +137,8 @@ public class MenuTests
         using (Play play = new Play())
         {
             play.Host("alpha");
+            play.Global<Networking>().networkView.RPC("RequestSyncOptions", RPCMode.Server);
+            Assert.True(Options.isServer);
             play.Click("back");
             play.Click("options");
             Assert.True(play.Shows("Gamename: alpha"));

@@ -108,8 +108,8 @@ public class Peer : IDisposable
         {
             Click(">");
         }
-        WaitUntil(() => Screen().Count(l => l.StartsWith("Button") && l.Contains("style=btn_host")) == 2, "the Create button", 40);
-        Click("btn_host");
+        WaitUntil(() => Screen().Any(l => l.StartsWith("Button") && l.Contains("style=btn_create")), "the Create button", 40);
+        Click("btn_create");
     }
 
     // opens the join window and waits until it lists this game ("alpha - Jungle Trouble")

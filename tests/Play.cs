@@ -76,7 +76,7 @@ public class Play : IDisposable
         Click("btn_host");
         Click("newGame");
         Do("type " + gameName, "wait 0.06");
-        Click("btn_host");
+        Click("btn_create");
         Do("wait 0.1");
         Assert.True(Application.loadedLevelName == "level01", Log + string.Join("\n", GUI.Controls));
     }

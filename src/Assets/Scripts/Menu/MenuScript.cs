@@ -238,9 +238,9 @@ public class MenuScript : MonoBehaviour {
         GUI.Label(new Rect(0, 0, mySkin.customStyles[4].fixedWidth, mySkin.customStyles[4].fixedHeight), string.Empty, mySkin.customStyles[4]);
 
         //Draw Title and name
-        GUIStyle style = mySkin.label;
+        GUIStyle style = new GUIStyle(mySkin.label);
         style.alignment = TextAnchor.MiddleCenter;
-        GUI.Label(new Rect(10, mySkin.customStyles[4].fixedHeight + 10, windowWidth - 20, windowHeight - (mySkin.customStyles[4].fixedHeight + 10)), "Programming: Peter Sample \n\nGamedesign & Artist: Jonas Muster \n\nArtist: Lukas Beispiel \n\nProduction: Anna Probe \n\nSounds:\nJungle69: Felix Demo\nDesert Phantasia: Felix Demo\nTheme: Felix Demo & Max Test\nSoundFX: Felix Demo");
+        GUI.Label(new Rect(10, mySkin.customStyles[4].fixedHeight + 10, windowWidth - 20, windowHeight - (mySkin.customStyles[4].fixedHeight + 10)), "Programming: Peter Sample \n\nGamedesign & Artist: Jonas Muster \n\nArtist: Lukas Beispiel \n\nProduction: Anna Probe \n\nSounds:\nJungle69: Felix Demo\nDesert Phantasia: Felix Demo\nTheme: Felix Demo & Max Test\nSoundFX: Felix Demo", style);
         
         GUI.EndGroup();
     }
@@ -309,7 +309,7 @@ public class MenuScript : MonoBehaviour {
         
         GUILayout.BeginHorizontal();
             GUIStyle myStyle = new GUIStyle(mySkin.button);
-            myStyle.font = new Font();
+            myStyle.font = myFont;
             myStyle.fixedHeight = 25;
 
             //Button for left scrolling
@@ -404,7 +404,7 @@ public class MenuScript : MonoBehaviour {
         //Create game button
         if(Connection.doneTesting)
         {
-            if (GUI.Button(new Rect(0, windowHeight - mySkin.customStyles[6].fixedHeight, mySkin.customStyles[6].fixedWidth, mySkin.customStyles[6].fixedHeight), string.Empty, mySkin.customStyles[0]))
+            if (GUI.Button(new Rect(0, windowHeight - mySkin.customStyles[6].fixedHeight, mySkin.customStyles[6].fixedWidth, mySkin.customStyles[6].fixedHeight), string.Empty, mySkin.customStyles[6]))
             {
                 if (options.gameName.Equals(string.Empty))
                 {
@@ -488,8 +488,12 @@ public class MenuScript : MonoBehaviour {
 
                 if (GUILayout.Button("connect", connectStyle))
                 {
-                    Network.Connect(element);
+                    NetworkConnectionError connectError = Network.Connect(element);
                     isConnecting = true;
+                    if (connectError != NetworkConnectionError.NoError)
+                    {
+                        OnFailedToConnect(connectError);
+                    }
                 }
             }
 

@@ -427,7 +427,7 @@ public class Networking : CartoonTanksBaseClass {
 	// sends the servers (or clients) options to the server/client we just connected to.
 	[RPC] 
 	public void RequestSyncOptions() {
-		networkView.RPC("SyncOptions", RPCMode.All, options.currentLevelName, options.gameType, options.gameName, options.isTeamsOn, false);
+		networkView.RPC("SyncOptions", RPCMode.Others, options.currentLevelName, options.gameType, options.gameName, options.isTeamsOn, false);
 	}
 
 	//	#### RPC client ###
