@@ -78,7 +78,7 @@ public class ItemActive_GuidedMissile : CartoonTanksBaseClass{
 			if(!tankScript.IsShielded){
 				
 				if(Network.isServer)
-					networking.networkView.RPC("nDamageTank", RPCMode.All, tankScript.networkView.viewID, 2F);
+					networking.networkView.RPC("nDamageTank", RPCMode.All, tankScript.networkView.viewID, missileDamage);
 				
 				if(tankScript.HitPoints <= 0){
 					

@@ -74,7 +74,7 @@ public class ItemActive_Rocket : CartoonTanksBaseClass{
 			if(!tankScript.IsShielded){
 				
 				if(Network.isServer)
-					networking.networkView.RPC("nDamageTank", RPCMode.All, tankScript.networkView.viewID, 2F);
+					networking.networkView.RPC("nDamageTank", RPCMode.All, tankScript.networkView.viewID, rocketDamage);
 				
 				
 					//auch hier muss auf jeden Fall der Client den Score aktualisieren

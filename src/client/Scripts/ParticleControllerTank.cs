@@ -39,6 +39,7 @@ public class ParticleControllerTank : MonoBehaviour {
 	#region duration times
 	
 	private float repairTankDuration = 3f;
+	private float speedBoostDuration = 3f;
 	private float innerFireDuration = 1.5f;
 	private float outerFireDuration = 1.5f;
 	private float smokeDuration = 1.5f;
@@ -75,7 +76,7 @@ public class ParticleControllerTank : MonoBehaviour {
 	void Update () {
 		if(speedBoostStarted){
 			speedBoostStartedTime += Time.deltaTime;
-			if(speedBoostStartedTime > 3f){
+			if(speedBoostStartedTime > speedBoostDuration){
 				StopSpeedBoost();
 			}
 		}
@@ -108,6 +109,7 @@ public class ParticleControllerTank : MonoBehaviour {
 	
 	public void StartSpeedBoost(float _duration){
 		speedBoostStarted = true;
+		speedBoostDuration = _duration;
 		speedBoost.particleEmitter.emit = true;
 		TrailRenderer boostTrail = speedBoost.GetComponent<TrailRenderer>();
 		boostTrail.enabled = true;

@@ -63,12 +63,12 @@ public class PlayerController : CartoonTanksBaseClass
 			}
 		}
 		
-		if(_redTeamKills != 0)
+		if(redTeamKills != _redTeamKills)
 		{
 			redTeamKills = _redTeamKills;
 		}
 		
-		if(_blueTeamKills != 0)
+		if(blueTeamKills != _blueTeamKills)
 		{
 			blueTeamKills = _blueTeamKills;
 		}
@@ -167,15 +167,15 @@ public class PlayerController : CartoonTanksBaseClass
 		int _loopDetection = 0;
 		
 		// See if the spawnpoint is occupied
-		var _spawnpointTransform = playerSpawnArray[_spawnPointIndex].transform;
-		var _playerSpawnerScript = _spawnpointTransform.GetComponent<PlayerSpawnpoint>();
+		var _spawnpointTransform = playerSpawnArray[_spawnPointIndex] != null ? playerSpawnArray[_spawnPointIndex].transform : null;
+		var _playerSpawnerScript = _spawnpointTransform != null ? _spawnpointTransform.GetComponent<PlayerSpawnpoint>() : null;
 			
-		while(playerSpawnArray[_spawnPointIndex] == null || _playerSpawnerScript.isBlocked)
+		while(playerSpawnArray[_spawnPointIndex] == null || _playerSpawnerScript == null || _playerSpawnerScript.isBlocked)
 		{
 			_spawnPointIndex = Mathf.RoundToInt(UnityEngine.Random.value*((int)Constants.spawnPoints.totalSpawnPoints-1));
 			
-			_spawnpointTransform = playerSpawnArray[_spawnPointIndex].transform;
-			_playerSpawnerScript = _spawnpointTransform.GetComponent<PlayerSpawnpoint>();
+			_spawnpointTransform = playerSpawnArray[_spawnPointIndex] != null ? playerSpawnArray[_spawnPointIndex].transform : null;
+			_playerSpawnerScript = _spawnpointTransform != null ? _spawnpointTransform.GetComponent<PlayerSpawnpoint>() : null;
 			
 			_loopDetection++;
 			

@@ -94,7 +94,6 @@ public class Connection : MonoBehaviour
             useNat = true; 
             break; 
         case ConnectionTesterStatus.NATpunchthroughFullCone: 
-            break; 
         case ConnectionTesterStatus.NATpunchthroughAddressRestrictedCone: 
             testMessage = "NAT can punchthrough as necessary.";
             errorMessage = string.Empty; 
