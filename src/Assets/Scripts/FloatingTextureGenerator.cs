@@ -58,7 +58,7 @@ public class FloatingTextureGenerator : MonoBehaviour {
     /// <summary>
     /// The dictionary that contains how often a floating texture was already shown.
     /// </summary>
-    private static Dictionary<string, int> d;
+    private static Dictionary<string, int> shownTextureCounts;
 
 	void Start () {
 	}

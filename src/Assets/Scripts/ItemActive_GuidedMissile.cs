@@ -39,7 +39,7 @@ public class ItemActive_GuidedMissile : CartoonTanksBaseClass{
 		}
 	}
 	
-	public float RocketDamage{
+	public float MissileDamage{
 		set{
 			missileDamage = value;
 		}
@@ -48,7 +48,7 @@ public class ItemActive_GuidedMissile : CartoonTanksBaseClass{
 		}
 	}
 	
-	public float RocketSpeed{
+	public float MissileSpeed{
 		set{
 			missileSpeed = value;
 		}
@@ -130,8 +130,8 @@ public class ItemActive_GuidedMissile : CartoonTanksBaseClass{
 			hit = new RaycastHit();
 			Ray ray=Camera.main.ScreenPointToRay(Input.mousePosition);
 			
-			GameObject respawnplane=GameObject.Find("p_MouseCollisionPlane");
-			respawnplane.collider.Raycast(ray,out hit,100);
+			GameObject mouseCollisionPlane=GameObject.Find("p_MouseCollisionPlane");
+			mouseCollisionPlane.collider.Raycast(ray,out hit,100);
 			Vector3 pos = new Vector3(transform.position.x,0,transform.position.z)-new Vector3(hit.point.x,0,hit.point.z);
 
 			
@@ -193,8 +193,8 @@ public class ItemActive_GuidedMissile : CartoonTanksBaseClass{
 		
 		explosionController.Explode();
 		
-		Transform explosion = transform.Find("guided_missile");
-		explosion.renderer.enabled = false;
+		Transform missileMesh = transform.Find("guided_missile");
+		missileMesh.renderer.enabled = false;
 		
 		
 		//deactivate

@@ -149,8 +149,8 @@ public class ItemActive_Rocket : CartoonTanksBaseClass{
 		
 		explosionController.Explode();
 		
-		Transform explosion = transform.Find("Rocket");
-		explosion.renderer.enabled = false;
+		Transform rocketMesh = transform.Find("Rocket");
+		rocketMesh.renderer.enabled = false;
 		
 		
 		//deactivate

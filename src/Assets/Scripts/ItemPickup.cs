@@ -13,7 +13,7 @@ public class ItemPickup : CartoonTanksBaseClass{
 	public AudioClip sPickupSound;
 	
 	//dict for itemname <-> script
-	static Dictionary<string, int> m;
+	static Dictionary<string, int> itemScripts;
 	
 	//TriggerCanWork
 	private bool canTrigger = true;

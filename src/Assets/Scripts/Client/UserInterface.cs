@@ -87,7 +87,7 @@ public class UserInterface : CartoonTanksBaseClass
 	private bool isHelpScreenOpen = false; //only open if user presses helpscreen symbol in game
 	// time passed in victory screen
 	private float VictoryScreenTime = 10; // in seconds
-	private float timeSinceGameOver = 0; // time timestamp
+	private float nextRoundTime = 0; // time timestamp
 	public static bool isVictoryScreenOpen = false; //only open if someone has reached the goal
 
 	// tankselector values
@@ -757,12 +757,12 @@ public class UserInterface : CartoonTanksBaseClass
 
 		// defines lable style
 		// write team selections if teams are on
-		GUIStyle landlabelStyle = new GUIStyle(mySkin.label);
-		landlabelStyle.fontSize = 25;
-		landlabelStyle.normal.textColor = new Color(1,0.2f,0.1f);
+		GUIStyle teamsLabelStyle = new GUIStyle(mySkin.label);
+		teamsLabelStyle.fontSize = 25;
+		teamsLabelStyle.normal.textColor = new Color(1,0.2f,0.1f);
 		if (GameStats.isTeamsOn)
 		{
-			GUILayout.Label("TEAMS", landlabelStyle);
+			GUILayout.Label("TEAMS", teamsLabelStyle);
 			GUILayout.Space(10);
 			GUILayout.BeginHorizontal();
 				GUIStyle normTeamRed = new GUIStyle(mySkin.toggle);
@@ -839,10 +839,10 @@ public class UserInterface : CartoonTanksBaseClass
 
 			if (TempOldTeam != playerController.GetPlayerTeam(Network.player) || TempOldTank !=  playerController.GetPlayerTank(Network.player)) //spawntrick is only executed when change
 			{
-				TankController tempgo = playerController.GetPlayerActiveTank(Network.player);
+				TankController TempActiveTank = playerController.GetPlayerActiveTank(Network.player);
 				playerController.DecPlayerKills(Network.player);
-				playerController.networkView.RPC("SyncPlayerStatsWithActiveTank", RPCMode.All, Network.player, playerController.GetPlayerColor(Network.player), playerController.GetPlayerTeam(Network.player), playerController.GetPlayerTank(Network.player), options.playerName, playerController.GetPlayerKills(Network.player), playerController.GetPlayerTeamKills(Network.player), tempgo.networkView.viewID);
-				tempgo.networkView.RPC("Explode",RPCMode.All);
+				playerController.networkView.RPC("SyncPlayerStatsWithActiveTank", RPCMode.All, Network.player, playerController.GetPlayerColor(Network.player), playerController.GetPlayerTeam(Network.player), playerController.GetPlayerTank(Network.player), options.playerName, playerController.GetPlayerKills(Network.player), playerController.GetPlayerTeamKills(Network.player), TempActiveTank.networkView.viewID);
+				TempActiveTank.networkView.RPC("Explode",RPCMode.All);
 			}
 
 			isTankSelecterOpen = false;
@@ -950,10 +950,10 @@ public class UserInterface : CartoonTanksBaseClass
 	void CreateVictoryScreen()
 	{
 		// get timestamp, the sound is played once when the screen opens
-		bool TempPlaySound = (timeSinceGameOver == 0);
-		if (timeSinceGameOver == 0)
+		bool TempPlaySound = (nextRoundTime == 0);
+		if (nextRoundTime == 0)
 		{
-			timeSinceGameOver = Time.time + VictoryScreenTime;
+			nextRoundTime = Time.time + VictoryScreenTime;
 		}
 
 		GUI.BeginGroup(new Rect(Screen.width/2 - windowWidth/2, Screen.height/2 - windowHeight/2, windowWidth, windowHeight));
@@ -1027,11 +1027,11 @@ public class UserInterface : CartoonTanksBaseClass
 		}
 
 		GUILayout.Space(30);
-		GUILayout.Label("Next round in: " + (int)(timeSinceGameOver - Time.time));
+		GUILayout.Label("Next round in: " + (int)(nextRoundTime - Time.time));
 
-		if (Time.time > timeSinceGameOver)
+		if (Time.time > nextRoundTime)
 		{
-			timeSinceGameOver = 0;
+			nextRoundTime = 0;
 			if (Network.isServer)
 			{
 				networking.ResetGame();

@@ -135,26 +135,26 @@ public class PlayerController : CartoonTanksBaseClass
 	}
 	int GetFirstAvaliableColor()
 	{
-		int _firstaAaliableColor= 0;
+		int _firstAvaliableColor= 0;
 		
 		if(unAvaliableColors.Contains((int)Constants.tankColors.red))
 		{
-			_firstaAaliableColor = 1;
+			_firstAvaliableColor = 1;
 			
 			if(unAvaliableColors.Contains((int)Constants.tankColors.blue))
 			{
-				_firstaAaliableColor = 2;
+				_firstAvaliableColor = 2;
 				
 				if(unAvaliableColors.Contains((int)Constants.tankColors.yellow))
 				{
-					_firstaAaliableColor = 3;
+					_firstAvaliableColor = 3;
 				}
 			}
 		}
 		
-		unAvaliableColors.Add(_firstaAaliableColor);
+		unAvaliableColors.Add(_firstAvaliableColor);
 		
-		return _firstaAaliableColor;
+		return _firstAvaliableColor;
 	}
 	void ReleaseColor(int _color)
 	{
