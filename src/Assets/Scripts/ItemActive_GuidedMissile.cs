@@ -110,7 +110,7 @@ public class ItemActive_GuidedMissile : CartoonTanksBaseClass{
 	// Update is called once per frame
 	void Update () {
 		timeSinceStart += Time.deltaTime;
-		if(timeSinceStart > 5 || !originTankController.isAlive)
+		if(timeSinceStart > Constants.guidedMissileDuration || !originTankController.isAlive)
 			if(Network.isServer)
 				networkView.RPC("Explode", RPCMode.All);
 	}
@@ -138,11 +138,11 @@ public class ItemActive_GuidedMissile : CartoonTanksBaseClass{
 			Quaternion rot = Quaternion.identity;
 			rot.SetLookRotation(pos);
 
-			transform.rotation = Quaternion.Lerp(transform.rotation, rot, Time.fixedDeltaTime * 5);
+			transform.rotation = Quaternion.Lerp(transform.rotation, rot, Time.fixedDeltaTime * Constants.guidedMissileRotationFactor);
 			
 			Debug.DrawLine(transform.position, hit.point);
 			
-			if(timeSinceUpdate > 0.01F){
+			if(timeSinceUpdate > Constants.moveUpdateInterval){
 				networking.networkView.RPC("nMoveGuidedMissile", RPCMode.Others, networkView.viewID, timeSinceUpdate, transform.position, transform.rotation);
 				
 				if(Network.isServer && originTankController.HitPoints <= 0)

@@ -46,7 +46,7 @@ public class ItemActive_Mine : CartoonTanksBaseClass{
 			if(Network.isServer){
 				
 				//apply Damage
-				networking.networkView.RPC("nDamageTank", RPCMode.All, tankScript.networkView.viewID, 1F);
+				networking.networkView.RPC("nDamageTank", RPCMode.All, tankScript.networkView.viewID, Constants.mineDamage);
 				
 				//show and destroy mine
 				networkView.RPC("DestroyMine", RPCMode.All);

@@ -135,24 +135,24 @@ public class Networking : CartoonTanksBaseClass {
 		case "p_Tank_01":
 			instance = Instantiate(constants.tank01_prefab, _position, Quaternion.identity) as Transform;
 			tankController = instance.GetComponent<TankController>();
-			tankController.SetAttributes("p_Tank_01", 350, _hitPointsLeft, _bulletBounces, _bulletSpeed, 1.0f, _maxActiveShots, _currentItem);
+			tankController.SetAttributes("p_Tank_01", Constants.tank01_movementSpeed, _hitPointsLeft, _bulletBounces, _bulletSpeed, Constants.tank01_bulletDamage, _maxActiveShots, _currentItem);
 			break;
 		case "p_Tank_02":
 			instance = Instantiate(constants.tank02_prefab, _position, Quaternion.identity) as Transform;
 			tankController = instance.GetComponent<TankController>();
-			tankController.SetAttributes("p_Tank_02", 270, _hitPointsLeft, _bulletBounces, _bulletSpeed, 1.0f, _maxActiveShots, _currentItem);
+			tankController.SetAttributes("p_Tank_02", Constants.tank02_movementSpeed, _hitPointsLeft, _bulletBounces, _bulletSpeed, Constants.tank02_bulletDamage, _maxActiveShots, _currentItem);
 			break;
 		case "p_Tank_03":
 			instance = Instantiate(constants.tank03_prefab, _position, Quaternion.identity) as Transform;
 			tankController = instance.GetComponent<TankController>();
 			Debug.Log(tankController.name);
-			tankController.SetAttributes("p_Tank_03", 550, _hitPointsLeft, _bulletBounces, _bulletSpeed, 1.0f, _maxActiveShots, _currentItem);
+			tankController.SetAttributes("p_Tank_03", Constants.tank03_movementSpeed, _hitPointsLeft, _bulletBounces, _bulletSpeed, Constants.tank03_bulletDamage, _maxActiveShots, _currentItem);
 			break;
 		default:
 			Debug.LogError("SpawnTank hat prefabname nicht erkannt");
 			instance = Instantiate(constants.tank01_prefab, _position, Quaternion.identity) as Transform;
 			tankController = instance.GetComponent<TankController>();
-			tankController.SetAttributes("p_Tank_01", 350, _hitPointsLeft, _bulletBounces, _bulletSpeed, 1.0f, _maxActiveShots, _currentItem);
+			tankController.SetAttributes("p_Tank_01", Constants.tank01_movementSpeed, _hitPointsLeft, _bulletBounces, _bulletSpeed, Constants.tank01_bulletDamage, _maxActiveShots, _currentItem);
 			break;
 		}
 		// set viewId
@@ -217,7 +217,7 @@ public class Networking : CartoonTanksBaseClass {
 		if (movDirection != Vector3.zero) {
 			Quaternion rot = Quaternion.identity;
 			rot.SetLookRotation(movDirection);
-			body.transform.rotation = Quaternion.Lerp (body.transform.rotation, rot, _timeSinceUpdate * 10);
+			body.transform.rotation = Quaternion.Lerp (body.transform.rotation, rot, _timeSinceUpdate * Constants.tankBodyRotationSpeed);
 
 
 		}
@@ -351,7 +351,7 @@ public class Networking : CartoonTanksBaseClass {
 		case "p_pickup_ARocket":
 			GameObject rocketInstance = (GameObject) Instantiate(constants.itemRocket_prefab, tankController.ShootLocator.transform.position, tankController.Turret.transform.rotation);
 			ItemActive_Rocket rocket = rocketInstance.GetComponent<ItemActive_Rocket>();
-			rocket.InitializeRocket(tankController.BulletSpeed * 2.0f, 2, tankController.Owner, _allocatedViewID);
+			rocket.InitializeRocket(tankController.BulletSpeed * Constants.rocketSpeedMultiplicator, Constants.rocketDamage, tankController.Owner, _allocatedViewID);
 			break;
 		case "p_pickup_AMine":
 			GameObject mineInstance = (GameObject) Instantiate(constants.itemMine_prefab, g.transform.position, Quaternion.identity);
@@ -361,7 +361,7 @@ public class Networking : CartoonTanksBaseClass {
 		case "p_pickup_AGuidedMissile":
 			GameObject gMissileInstance =  (GameObject) Instantiate(constants.itemGuidedMissile_prefab, tankController.ShootLocator.transform.position, tankController.Turret.transform.rotation);
 			ItemActive_GuidedMissile gMissile = gMissileInstance.GetComponent<ItemActive_GuidedMissile>();
-			gMissile.InitializeGuidedMissile(tankController.BulletSpeed * 0.4f, 2, tankController.Owner, _allocatedViewID);
+			gMissile.InitializeGuidedMissile(tankController.BulletSpeed * Constants.guidedMissileSpeedMultiplicator, Constants.guidedMissileDamage, tankController.Owner, _allocatedViewID);
 			break;
 		default:
 			Debug.Log("sent empty useItem");

@@ -39,7 +39,7 @@ public class ParticleControllerTank : MonoBehaviour {
 	#region duration times
 	
 	private float repairTankDuration = 3f;
-	private float speedBoostDuration = 3f;
+	private float speedBoostDuration = Constants.speedBoostDuration;
 	private float innerFireDuration = 1.5f;
 	private float outerFireDuration = 1.5f;
 	private float smokeDuration = 1.5f;

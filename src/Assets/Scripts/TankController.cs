@@ -181,7 +181,7 @@ public class TankController : CartoonTanksBaseClass {
 		
 		particleControllerTank = transform.Find("p_particle_Tank").GetComponent<ParticleControllerTank>();
 		
-		firerate = 0.5f;
+		firerate = Constants.firerate;
 		timeSinceShot = 1;
 		
 		timeUntilIdleLong = 2;
@@ -232,7 +232,7 @@ public class TankController : CartoonTanksBaseClass {
 		direction = new Vector3(turret.transform.position.x, 0, turret.transform.position.z) - new Vector3(mouseRayHit.point.x, 0, mouseRayHit.point.z);
 		lookAtRotation.SetLookRotation(direction);
 		
-		if(timeSinceTowerRotUpdate > 0.01f){
+		if(timeSinceTowerRotUpdate > Constants.towerRotUpdateInterval){
 			networking.networkView.RPC("nRotateTurret", RPCMode.All, networkView.viewID, lookAtRotation);
 			timeSinceTowerRotUpdate = 0;
 		}
@@ -318,10 +318,10 @@ public class TankController : CartoonTanksBaseClass {
 	
 	#region item functions
 	public void ActivateBoost(){
-		movementSpeed = 2f * movementSpeed;
+		movementSpeed = Constants.speedBoostMultiplicator * movementSpeed;
 		
-		Invoke("ResetMovementSpeed", 3f);
-		particleControllerTank.StartSpeedBoost(3f);
+		Invoke("ResetMovementSpeed", Constants.speedBoostDuration);
+		particleControllerTank.StartSpeedBoost(Constants.speedBoostDuration);
 		
 		if(sUseItemBoost != null && options.isSoundFXOn){
 			audio.PlayOneShot(sUseItemBoost);
@@ -357,8 +357,8 @@ public class TankController : CartoonTanksBaseClass {
 	}
 	
 	public void RepairTank(){
-		if(HitPoints + 2 <= MaxHitpoints){
-			HitPoints += 2;
+		if(HitPoints + Constants.tankRepairAmount <= MaxHitpoints){
+			HitPoints += Constants.tankRepairAmount;
 		}
 		else{
 			HitPoints = MaxHitpoints;
@@ -420,7 +420,7 @@ public class TankController : CartoonTanksBaseClass {
 			
 			networkBuffer.RemoveFromBuffer(owner, networkView.viewID);
 			
-			Invoke("StartRespawnPlayer", 5);
+			Invoke("StartRespawnPlayer", Constants.respawnrate);
 			Destroy(this.gameObject, 10);
 			
 			if(sExplode != null && options.isSoundFXOn){
@@ -471,20 +471,20 @@ public class TankController : CartoonTanksBaseClass {
 		switch (_tankType)
 		{
 		case "p_Tank_01":
-			maxHitpoints = 3;
-			defaultMovementSpeed = 350;
+			maxHitpoints = Constants.tank01_hitPoints;
+			defaultMovementSpeed = Constants.tank01_movementSpeed;
 			break;
 		case "p_Tank_02":
-			maxHitpoints = 4;
-			defaultMovementSpeed = 270;
+			maxHitpoints = Constants.tank02_hitPoints;
+			defaultMovementSpeed = Constants.tank02_movementSpeed;
 			break;
 		case "p_Tank_03":
-			maxHitpoints = 2;
-			defaultMovementSpeed = 550;
+			maxHitpoints = Constants.tank03_hitPoints;
+			defaultMovementSpeed = Constants.tank03_movementSpeed;
 			break;
 		default:
-			maxHitpoints = 3;
-			defaultMovementSpeed = 350;
+			maxHitpoints = Constants.tank01_hitPoints;
+			defaultMovementSpeed = Constants.tank01_movementSpeed;
 			break;
 		}
 	}
@@ -587,19 +587,19 @@ public class TankController : CartoonTanksBaseClass {
 	}
 	
 	public void IncreaseBulletBounces(){
-		if(bulletBounces < 6){
+		if(bulletBounces < Constants.maxBulletBounces){
 			bulletBounces += 1;
 		}
 	}
 	
 	public void IncreaseBulletSpeed(){
-		if(bulletSpeed < 17.5f){
-			bulletSpeed += 2.5f;
+		if(bulletSpeed < Constants.maxBulletSpeed){
+			bulletSpeed += Constants.bulletSpeedIncreaseFactor;
 		}
 	}
 	
 	public void IncreaseMaxActiveShots(){
-		if(maxActiveShots < 6){
+		if(maxActiveShots < Constants.maxMaxActiveShots){
 			maxActiveShots += 1;
 		}
 	}

@@ -125,7 +125,7 @@ public class UserInterface : CartoonTanksBaseClass
 			{
 				if (!GameStats.isTeamsOn)
 				{
-					if (p.Kills >= 10)
+					if (p.Kills >= Constants.killsToWin)
 					{
 						// game is over
 						SendMessage("GameOver");
@@ -135,7 +135,7 @@ public class UserInterface : CartoonTanksBaseClass
 			}
 			if (GameStats.isTeamsOn)
 			{
-				if (GameStats.redTeamKills >= 20 || GameStats.blueTeamKills >= 20)
+				if (GameStats.redTeamKills >= Constants.killsToWinTeam || GameStats.blueTeamKills >= Constants.killsToWinTeam)
 				{
 					// game is over
 					SendMessage("GameOver");
@@ -164,7 +164,7 @@ public class UserInterface : CartoonTanksBaseClass
 		{
 			audio.mute = true;
 		}
-		audio.volume = 0.1f * options.soundVolume;
+		audio.volume = Constants.MusicVolumeFactor * options.soundVolume;
 			
 		# region teamDisplayRefresher
 		if (Network.isServer && GameStats.isTeamsOn)
@@ -970,7 +970,7 @@ public class UserInterface : CartoonTanksBaseClass
 		// print color  logic and winning team string
 		if (GameStats.isTeamsOn)
 		{
-			if (GameStats.redTeamKills >= 20)
+			if (GameStats.redTeamKills >= Constants.killsToWinTeam)
 			{
 				GUI.Label(new Rect(0,0,texVictoryBackground.width,30), "Red Team wins", TempReportStyle);
 				if (playerController.GetPlayerTeam(Network.player) == 1)
@@ -982,7 +982,7 @@ public class UserInterface : CartoonTanksBaseClass
 					if (TempPlaySound) audio.PlayOneShot(sLose);
 				}
 			}
-			else if (GameStats.blueTeamKills >= 20)
+			else if (GameStats.blueTeamKills >= Constants.killsToWinTeam)
 			{
 				GUI.Label(new Rect(0,0,texVictoryBackground.width,30), "Blue Team wins", TempReportStyle);
 				if (playerController.GetPlayerTeam(Network.player) == 2)
@@ -997,7 +997,7 @@ public class UserInterface : CartoonTanksBaseClass
 		}
 		else
 		{
-			if (!GameStats.isTeamsOn && (playerController.GetPlayerKills(Network.player) >=10))
+			if (!GameStats.isTeamsOn && (playerController.GetPlayerKills(Network.player) >= Constants.killsToWin))
 			{
 				GUI.Label(new Rect(0,0,texVictoryBackground.width,30), "Victory", TempReportStyle);
 				if (TempPlaySound) audio.PlayOneShot(sVictory);
@@ -1091,9 +1091,9 @@ public class UserInterface : CartoonTanksBaseClass
 		}
 
 		// track gamewon and losses and streck
-		if ((!GameStats.isTeamsOn && (playerController.GetPlayerKills(Network.player) >=10))
-		    || ((GameStats.isTeamsOn && (playerController.GetPlayerTeam(Network.player) == 1) && (GameStats.redTeamKills >= 20)))
-		    || ((GameStats.isTeamsOn && (playerController.GetPlayerTeam(Network.player) == 2) && (GameStats.blueTeamKills >= 20))))
+		if ((!GameStats.isTeamsOn && (playerController.GetPlayerKills(Network.player) >= Constants.killsToWin))
+		    || ((GameStats.isTeamsOn && (playerController.GetPlayerTeam(Network.player) == 1) && (GameStats.redTeamKills >= Constants.killsToWinTeam)))
+		    || ((GameStats.isTeamsOn && (playerController.GetPlayerTeam(Network.player) == 2) && (GameStats.blueTeamKills >= Constants.killsToWinTeam))))
 		{
 			Statistics.totalGamesWon++;
 			Statistics.gamesWonInARow++;

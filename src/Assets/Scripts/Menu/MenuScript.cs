@@ -131,7 +131,7 @@ public class MenuScript : MonoBehaviour {
             audio.mute = true;
         }
 
-        audio.volume = 0.1f * options.soundVolume;
+        audio.volume = Constants.MusicVolumeFactor * options.soundVolume;
     }
 
     void DrawWindow(MenuState _menuState)

@@ -211,19 +211,19 @@ public class PlayerController : CartoonTanksBaseClass
 		    case "p_Tank_01":
 				networking.networkView.RPC("nSpawnTank", RPCMode.All, _player, _allocatedNetworkViewID, 
 					GetRandomSpawnPosition(), playerController.GetPlayerTank(_player), 
-					playerController.GetPlayerColor(_player), 3.0f, 2.0f, 12.5f, 2.0f, "null");
+					playerController.GetPlayerColor(_player), Constants.tank01_hitPoints, Constants.tank01_bulletBounces, Constants.tank01_bulletSpeed, Constants.tank01_maxActiveShots, "null");
 			break;
 			
 			case "p_Tank_02":
 				networking.networkView.RPC("nSpawnTank", RPCMode.All, _player, _allocatedNetworkViewID, 
 					GetRandomSpawnPosition(), playerController.GetPlayerTank(_player), 
-					playerController.GetPlayerColor(_player), 4.0f, 2.0f, 12.5f, 2.0f, "null");
+					playerController.GetPlayerColor(_player), Constants.tank02_hitPoints, Constants.tank02_bulletBounces, Constants.tank02_bulletSpeed, Constants.tank02_maxActiveShots, "null");
 			break;
 			
 			case "p_Tank_03":
 				networking.networkView.RPC("nSpawnTank", RPCMode.All, _player, _allocatedNetworkViewID, 
 					GetRandomSpawnPosition(), playerController.GetPlayerTank(_player), 
-					playerController.GetPlayerColor(_player), 2.0f, 2.0f, 12.5f, 2.0f, "null");
+					playerController.GetPlayerColor(_player), Constants.tank03_hitPoints, Constants.tank03_bulletBounces, Constants.tank03_bulletSpeed, Constants.tank03_maxActiveShots, "null");
 			break;
 		}		
 	}

@@ -8,7 +8,7 @@ public class Connection : MonoBehaviour
     public string testMessage = "Test in progress"; 
     public string errorMessage = "error";
     public string shouldEnableNatMessage = string.Empty; 
-    public int serverPort = 8080; 
+    public int serverPort = Constants.gamePort; 
     public ConnectionTesterStatus connectionTestResult = ConnectionTesterStatus.Undetermined; 
     public static bool doneTesting = false; 
     
@@ -56,8 +56,8 @@ public class Connection : MonoBehaviour
             break;
             
         case ConnectionTesterStatus.PublicIPPortBlocked: 
-            testMessage = "Non-connectble public IP address (port " + 8080 + " blocked), running a server is impossible."; 
-            errorMessage = "Test complete.  Port " + 8080 + " is blocked.  A server can't be started."; 
+            testMessage = "Non-connectble public IP address (port " + serverPort + " blocked), running a server is impossible."; 
+            errorMessage = "Test complete.  Port " + serverPort + " is blocked.  A server can't be started."; 
             if (!probingPublicIP)
             { 
                 Debug.Log("Testing if firewall can be circumvented"); 

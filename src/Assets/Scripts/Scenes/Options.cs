@@ -13,7 +13,7 @@ public class Options : CartoonTanksBaseClass
 	public string playerName = "newplayer";
 	public string tankName = "p_Tank_01";
 	public string connectToIP = "127.0.0.1";
-	public int connectPort = 8080;
+	public int connectPort = Constants.gamePort;
 	
 	public float soundVolume = 1.0f;
 	
