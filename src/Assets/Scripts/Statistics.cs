@@ -24,9 +24,7 @@ public static class Statistics {
 		get {
 			float killToDeathRate_dec = totalDeaths > 0 ? (float)totalKills/totalDeaths : totalKills;
 			
-			killToDeathRate = (uint)(killToDeathRate_dec * 100);
-			
-			return killToDeathRate;
+			return (uint)(killToDeathRate_dec * 100);
 		}
 	}
 	
@@ -34,12 +32,7 @@ public static class Statistics {
 		get {
 			float accuracy_dec = shotsFired > 0 ? (float)shotsHit/shotsFired : 0;
 			
-			accuracy = (uint)(accuracy_dec * 100);
-			
-			return accuracy;
+			return (uint)(accuracy_dec * 100);
 		}
 	}
-	
-	private static uint accuracy;
-	private static uint killToDeathRate;
 }

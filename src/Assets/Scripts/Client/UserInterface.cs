@@ -1021,8 +1021,7 @@ public class UserInterface : CartoonTanksBaseClass
 				GUIStyle TempEndStyle = new GUIStyle(mySkin.label);
 				TempEndStyle.fixedWidth = 190;
 			GUILayout.Label(p.PlayerName, TempEndStyle);
-				int TempPointCounter = p.Kills;
-			GUILayout.Label(TempPointCounter.ToString(), TempEndStyle);
+			GUILayout.Label(p.Kills.ToString(), TempEndStyle);
 			GUILayout.EndHorizontal();
 		}
 

@@ -185,9 +185,7 @@ public class PlayerController : CartoonTanksBaseClass
 			}
 		}
 		
-		Vector3 _spawnPosition = playerSpawnArray[_spawnPointIndex].transform.position;
-		
-		return _spawnPosition;
+		return playerSpawnArray[_spawnPointIndex].transform.position;
 	}
 	/**
 	 * RPC to spawn player
@@ -230,16 +228,12 @@ public class PlayerController : CartoonTanksBaseClass
 	public int GetPlayerColor(NetworkPlayer _player)
 	{
 		var _playerStats = (PlayerStats)playerStats[_player];		
-		int _playerColor = _playerStats.TankColor;
-		
-		return _playerColor;
+		return _playerStats.TankColor;
 	}
 	public int GetPlayerTeam(NetworkPlayer _player)
 	{
 		var _playerStats = (PlayerStats)playerStats[_player];
-		int _playerTeam = _playerStats.Team;
-		
-		return _playerTeam;
+		return _playerStats.Team;
 	}
 	public void SetPlayerTeam(NetworkPlayer _player, int _team)
 	{
@@ -249,9 +243,7 @@ public class PlayerController : CartoonTanksBaseClass
 	public string GetPlayerTank(NetworkPlayer _player)
 	{
 		var _playerStats = (PlayerStats)playerStats[_player];
-		string _playerTank = _playerStats.Tank;
-		
-		return _playerTank;
+		return _playerStats.Tank;
 	}
 	public void SetPlayerTank(NetworkPlayer _player, string _tankName)
 	{
@@ -261,16 +253,12 @@ public class PlayerController : CartoonTanksBaseClass
 	public int GetPlayerKills(NetworkPlayer _player)
 	{
 		var _playerStats = (PlayerStats)playerStats[_player];
-		int _playerKills = _playerStats.Kills;
-		
-		return _playerKills;
+		return _playerStats.Kills;
 	}
 	public string GetPlayerName(NetworkPlayer _player)
 	{
 		var _playerStats = (PlayerStats)playerStats[_player];
-		string _playerName = _playerStats.PlayerName;
-		
-		return _playerName;
+		return _playerStats.PlayerName;
 	}
 	public void SetPlayerName(NetworkPlayer _player, string _playerName)
 	{
@@ -294,18 +282,14 @@ public class PlayerController : CartoonTanksBaseClass
 	public int GetPlayerTeamKills(NetworkPlayer _player)
 	{
 		var _playerStats = (PlayerStats)playerStats[_player];
-		int _playerTeamKills = _playerStats.TeamKills;
-		
-		return _playerTeamKills;
+		return _playerStats.TeamKills;
 	}
 	public TankController GetPlayerActiveTank(NetworkPlayer _player)
 	{
 		if(playerStats[_player] != null)
 		{
 			var _playerStats = (PlayerStats)playerStats[_player];
-			TankController _currentActiveTank = _playerStats.CurrentActiveTank;
-		
-			return _currentActiveTank;
+			return _playerStats.CurrentActiveTank;
 		}
 		else
 		{
